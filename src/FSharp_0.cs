@@ -88,3 +88,12 @@ public enum Victories {
     Score = 2,
     None = 3
 }
+
+[System.Serializable]
+public enum BotTargetMode {
+    CatchFlag = -1,
+    ChaseCarrier = -2,
+    GetBall = -3,
+    ChaseFlag = -4,
+    TrainingMode = -5
+}

@@ -480,7 +480,7 @@ public partial class CamScript:MonoBehaviour
 			for(i=0; i<8; i++)
 				if(targetIndices[i]>=0 && kars[targetIndices[i]].teamChill!=kars[BotStates[adjustedId].myId].teamChill
 					&& karsActive[targetIndices[i]]>0.9f && targetIndices[i]!=BotStates[adjustedId].myId
-					&& getSafetyColour(kar.transform.position).a<0.99f)//out in the open
+					&& getSafetyColour(kars[targetIndices[i]].transform.position).a<0.99f)//out in the open
 				{
 					handyCheckList[i] = true;
 					choice++;
@@ -492,7 +492,7 @@ public partial class CamScript:MonoBehaviour
 		{
 			for(i=0; i<8; i++)
 				if(targetIndices[i]>=0 && karsActive[targetIndices[i]]>0.9f && targetIndices[i]!=BotStates[adjustedId].myId
-					&& getSafetyColour(kar.transform.position).a<0.99f)
+					&& getSafetyColour(kars[targetIndices[i]].transform.position).a<0.99f)
 				{
 					if(kars[targetIndices[i]].selected)
 					{

@@ -231,59 +231,6 @@ public partial class CamScript : MonoBehaviour
 		}
 		initialiseKars();
 	}
-	public virtual System.Collections.IEnumerator giveGambleTargetScores()
-	{
-		if (targetValue < 0)
-			gambleWon = false;
-		else
-			gambleWon = true;
-		gambleTimes[gambleTarget] = targetValue;
-		gambleBetter = gambleTarget;
-		gambleMenuOffsetFactor = 1f;
-		gambleMenuOffsetVel = 8f;
-		yield return new WaitForSeconds(1f);
-		float interval = Mathf.Abs(1f / targetValue);
-		while (targetValue > 0)
-		{
-			yield return new WaitForSeconds(interval);
-			targetValue -= 1;
-			gambleTimes[gambleTarget] = targetValue;
-			gambleValues[gambleTarget] = gambleTimes[gambleTarget];
-			kars[targetIndices[gambleTarget]].score += 1;
-			karScoreStrings[targetIndices[gambleTarget]] = kars[targetIndices[gambleTarget]].score.ToString();
-		}
-		while (targetValue < 0)
-		{
-			yield return new WaitForSeconds(interval);
-			targetValue += 1;
-			gambleTimes[gambleTarget] = targetValue;
-			gambleValues[gambleTarget] = gambleTimes[gambleTarget];
-			kars[targetIndices[gambleTarget]].score -= 1;
-			karScoreStrings[targetIndices[gambleTarget]] = kars[targetIndices[gambleTarget]].score.ToString();
-		}
-		yield return new WaitForSeconds(0.5f);
-		if (kars[targetIndices[gambleTarget]].score <= gambleLossValue)
-		{
-			StartCoroutine_Auto(giveRandomAnte());
-			gambleResults = false;
-		}
-		else if (roundOver)
-			gambleResults = false;
-		else
-		{
-			gambleMenuOffsetVel = -8f;
-			gambleResults = false;
-			gambleBetter = gambleBetter != 7 ? gambleBetter + 1 : 0;
-			targetValue = gambleAnte;
-			i = 0;
-			while (i < 8)
-			{
-				gambleTimes[i] = gambleValues[i] = i != gambleTarget ? gambleAnte + 1 : gambleAnte;
-				i++;
-			}
-			gambleTargetString = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(kars[targetIndices[gambleTarget]].score.ToString(), " (+"), targetValue.ToString()), ")");
-		}
-	}
 	public virtual System.Collections.IEnumerator giveRoundScores()
 	{
 		CamScript.respawnTriggering = false;

@@ -19,7 +19,7 @@ public partial class CamScript : MonoBehaviour
 			else {
 				if (startupCountdown > 0 && !trainingMode) {
 					if (BotStates[adjustedId].targetBoostCharge < 0) BotStates[adjustedId].targetBoostCharge = Mathf.Max(0f, Mathf.Pow(Random.Range(0f, 0.8f), 2) - 0.05f);
-					else if (startupCountdown < BotStates[adjustedId].targetBoostCharge) KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 1;
+					else if (startupCountdown < BotStates[adjustedId].targetBoostCharge) KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 1;
 				}
 				else {
 					if (kars[(int)myId].showScore && (mainMenu == MenuState.Playing || mainMenu == MenuState.Paused)) {
@@ -28,32 +28,32 @@ public partial class CamScript : MonoBehaviour
 		                    if (BotStates[adjustedId].targetId < 0) {
 								switch (BotStates[adjustedId].targetId) {
 									case (int)BotTargetMode.CatchFlag:
-										if (mutators[(int)Mutators.AimDistracts] && gameMode != (int)GameMode.BattleBots && gameMode != (int)GameMode.GambleBot) {
+										if (mutators[(int)Mutators.HoldTheFlag] && gameMode != (int)GameMode.Showdown && gameMode != (int)GameMode.Gamble) {
 											if (captureFlagInstance.followTarget < 0 || (!teamEnabled && captureFlagInstance.followTarget != (int)myId  || teamEnabled && kars[captureFlagInstance.followTarget].teamChill != kars[(int)myId].teamChill)) BotStates[adjustedId].targetId = (int)BotTargetMode.ChaseCarrier;
 											else if (captureFlagInstance.followTarget == (int)myId) {
-												if (gameMode == (int)GameMode.Football) BotStates[adjustedId].targetId = (int)BotTargetMode.ChaseFlag;
+												if (gameMode == (int)GameMode.KarBall) BotStates[adjustedId].targetId = (int)BotTargetMode.ChaseFlag;
 												else BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 											}
 											else PickTarget(adjustedId);
 										}
-										else if (gameMode == (int)GameMode.Football) BotStates[adjustedId].targetId = (int)BotTargetMode.GetBall;
-										else if (gameMode == (int)GameMode.GambleBot) {
+										else if (gameMode == (int)GameMode.KarBall) BotStates[adjustedId].targetId = (int)BotTargetMode.GetBall;
+										else if (gameMode == (int)GameMode.Gamble) {
 											if (gambleTarget >= 0 && targetIndices[gambleTarget] != (int)myId) BotStates[adjustedId].targetId = targetIndices[gambleTarget];
 										}
 										else PickTarget(adjustedId);
 										break;
 									case (int)BotTargetMode.ChaseCarrier:
-										if (!mutators[(int)Mutators.AimDistracts] || gameMode == (int)GameMode.BattleBots || gameMode == (int)GameMode.GambleBot) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
+										if (!mutators[(int)Mutators.HoldTheFlag] || gameMode == (int)GameMode.Showdown || gameMode == (int)GameMode.Gamble) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										else if (captureFlagInstance.followTarget == (int)myId) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										else if (teamEnabled && captureFlagInstance.followTarget >= 0 && kars[captureFlagInstance.followTarget].teamChill == kars[(int)myId].teamChill) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										else if (captureFlagInstance.followTarget >= 0 && getSafetyColour(kars[captureFlagInstance.followTarget].transform.position).a > 0.99f) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										break;
 									case (int)BotTargetMode.GetBall:
-										if (mutators[(int)Mutators.AimDistracts] || gameMode != (int)GameMode.Football) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
+										if (mutators[(int)Mutators.HoldTheFlag] || gameMode != (int)GameMode.KarBall) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										else if (ballInstance.transform.position.y <= 0) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										break;
 									case (int)BotTargetMode.ChaseFlag:
-										if (!mutators[(int)Mutators.AimDistracts] || gameMode != (int)GameMode.Football || captureFlagInstance.followTarget != (int)myId) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
+										if (!mutators[(int)Mutators.HoldTheFlag] || gameMode != (int)GameMode.KarBall || captureFlagInstance.followTarget != (int)myId) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 										break;
 									case (int)BotTargetMode.TrainingMode:
 										if (!trainingMode) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
@@ -66,8 +66,8 @@ public partial class CamScript : MonoBehaviour
 		                    if (BotStates[adjustedId].targetId >= 0) {
 		                        if (getSafetyColour(kars[BotStates[adjustedId].targetId].transform.position).a > 0.99f || karsActive[BotStates[adjustedId].targetId] < 0.9f) BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
 		                        else {
-									if (mutators[(int)Mutators.AimDistracts] && gameMode != (int)GameMode.GambleBot && gameMode != (int)GameMode.BattleBots && (captureFlagInstance.followTarget < 0 || !teamEnabled || kars[captureFlagInstance.followTarget].teamChill != kars[(int)myId].teamChill)) BotStates[adjustedId].targetId = -1;
-									if (mutators[(int)Mutators.LonelyFlag] && gameMode == (int)GameMode.Capture && !teamEnabled && kars[BotStates[adjustedId].targetId].selected) PickTarget(adjustedId);
+									if (mutators[(int)Mutators.HoldTheFlag] && gameMode != (int)GameMode.Gamble && gameMode != (int)GameMode.Showdown && (captureFlagInstance.followTarget < 0 || !teamEnabled || kars[captureFlagInstance.followTarget].teamChill != kars[(int)myId].teamChill)) BotStates[adjustedId].targetId = -1;
+									if (mutators[(int)Mutators.BattleBall] && gameMode == (int)GameMode.FreeForAll && !teamEnabled && BotStates[adjustedId].targetId >= 0 && kars[BotStates[adjustedId].targetId].selected) PickTarget(adjustedId);
 		                        }
 		                    }
 							switch (BotStates[adjustedId].targetId) {
@@ -103,28 +103,28 @@ public partial class CamScript : MonoBehaviour
 							}
 		                    if (kars[(int)myId].goingAgainstAWall > 30) {
 		                        kars[(int)myId].goingAgainstAWall = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 1;
+								KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Down] = 1;
 								yield return StartCoroutine(WaitForFixedUpdates(40));
-								KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-								KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+								KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 							}
 		                    else {
 		                        if (BotStates[adjustedId].zoneSafe) {
-		                            KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		                            KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 		                            BotStates[adjustedId].safetyColour = getSafetyColour(kars[BotStates[adjustedId].myId].transform.position);
 		                            BotStates[adjustedId].surfaceColour = getBoundaryColour(kars[BotStates[adjustedId].myId].transform.position);
 		                            if (kars[(int)myId].isTipped && kars[(int)myId].heatFactor > 0.1f && kars[(int)myId].boostPower > 65f) yield return StartCoroutine(BotTapBoost(adjustedId)); 
@@ -137,7 +137,7 @@ public partial class CamScript : MonoBehaviour
 											if (captureFlagInstance.followTarget >= 0) BotStates[adjustedId].targetVec += 
 												kars[captureFlagInstance.followTarget].rigidbody.velocity * (Mathf.Clamp((kars[captureFlagInstance.followTarget].transform.position - kars[(int)myId].transform.position).magnitude - 7f, 0f, 60f) * 0.0045f);
 											targDist = (kars[(int)myId].transform.position - BotStates[adjustedId].targetVec).magnitude;
-											if (gameMode != (int)GameMode.Football) FlowAdjustTarget(adjustedId);
+											if (gameMode != (int)GameMode.KarBall) FlowAdjustTarget(adjustedId);
 											BotStates[adjustedId].targetVec.y = targDist;
 											break;
 										case (int)BotTargetMode.GetBall:
@@ -163,13 +163,13 @@ public partial class CamScript : MonoBehaviour
 									}
 		                            tempVec = kars[(int)myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec);
 		                            if (tempVec.z > 0) {
-		                                if (kars[(int)myId].isGrounded && kars[(int)myId].friction > 0.6f) KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-		                                else KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Left] = Mathf.Clamp(-tempVec.x, 0f, 1f);
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Right] = Mathf.Clamp(tempVec.x, 0f, 1f);
+		                                if (kars[(int)myId].isGrounded && kars[(int)myId].friction > 0.6f) KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+		                                else KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Left] = Mathf.Clamp(-tempVec.x, 0f, 1f);
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Right] = Mathf.Clamp(tempVec.x, 0f, 1f);
 		                                if ((Mathf.Abs(tempVec.x) < 0.5f && BotStates[adjustedId].targetVec.y < 40) || (Mathf.Abs(tempVec.x) < 1f && BotStates[adjustedId].targetVec.y < 30)) yield return StartCoroutine(BotTapBoost(adjustedId));
 		                            }
 		                            else {
@@ -186,12 +186,12 @@ public partial class CamScript : MonoBehaviour
 		                            }
 		                        }
 		                        else {
-		                            KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-									KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		                            KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+									KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+									KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 		                            BotStates[adjustedId].safetyColour = getSafetyColour(kars[BotStates[adjustedId].myId].transform.position);
 		                            BotStates[adjustedId].surfaceColour = getBoundaryColour(kars[BotStates[adjustedId].myId].transform.position);
 		                            if (kars[(int)myId].isTipped && kars[(int)myId].heatFactor > 0.1f && kars[(int)myId].boostPower > 65f) yield return StartCoroutine(BotTapBoost(adjustedId)); 
@@ -202,12 +202,12 @@ public partial class CamScript : MonoBehaviour
 		                            tempVec = ColourToVec(BotStates[adjustedId].safetyColour);
 		                            safetyDir = kars[BotStates[adjustedId].myId].transform.InverseTransformDirection(tempVec);
 		                            if (safetyDir.x > 0) {
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Right] = Mathf.Min(safetyDir.x * 1.25f, 1f);
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Right] = Mathf.Min(safetyDir.x * 1.25f, 1f);
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
 		                            }
 		                            else {
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Left] = Mathf.Min(-safetyDir.x * 1.25f, 1f);
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Left] = Mathf.Min(-safetyDir.x * 1.25f, 1f);
 		                            }
 		                            Debug.Log(safetyDir.ToString());
 		                            if (BotStates[adjustedId].targetId == -5) {
@@ -223,8 +223,8 @@ public partial class CamScript : MonoBehaviour
 		                            if (i < 8 || safetyDir.z < 0 && (BotStates[adjustedId].surfaceColour.r > 0 || BotStates[adjustedId].safetyColour.a > 0.3f)) {
 		                                BotStates[adjustedId].targetVec = kars[BotStates[adjustedId].myId].transform.position + tempVec * 100f;
 		                                yield return StartCoroutine(BotForwardToTarget(adjustedId, safetyDir.x + Random.Range(-0.5f, 0.5f)));
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-		                                KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+		                                KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
 		                            }
 		                        }
 		                    }
@@ -247,8 +247,8 @@ public partial class CamScript : MonoBehaviour
 	public virtual IEnumerator BotChaseLoneFlag(int adjustedId)
 	{
 		while (captureFlagInstance.followTarget < 0 && roundNum == BotStates[adjustedId].roundNum) {
-	        KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
+	        KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
 	        BotStates[adjustedId].targetVec = captureFlagInstance.transform.position;
 	        FlowAdjustTarget(adjustedId);
 	        tempVec = kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec);
@@ -259,14 +259,14 @@ public partial class CamScript : MonoBehaviour
 				else yield return StartCoroutine(BotReverseToTarget(adjustedId, temp));
 			}
 			if (temp > 0) {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Right] = temp;
+				KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Right] = temp;
 			}
 			else {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Left] = -temp;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Left] = -temp;
+				KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
 			}
-			KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
 			yield return new WaitForFixedUpdate();
 		}
 	}
@@ -276,32 +276,32 @@ public partial class CamScript : MonoBehaviour
 		int counter = 0;
 		bool foundTarget = false;
 		if (dir > 0) {
-			KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 1;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Right] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
 		}
 		else {
-			KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Left] = 1;
 		}
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 		while (counter < 120 && !foundTarget && BotStates[adjustedId].roundNum == roundNum) {
 			if (kars[BotStates[adjustedId].myId].heatFactor > 0.3f) {
 	           	yield return StartCoroutine(BotToSafety(adjustedId));
 	           	yield break;
 	        }
-	        if (kars[BotStates[adjustedId].myId].wheelSpeed > kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.5f) KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-	        else if (kars[BotStates[adjustedId].myId].wheelSpeed < kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.4f) KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
+	        if (kars[BotStates[adjustedId].myId].wheelSpeed > kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.5f) KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+	        else if (kars[BotStates[adjustedId].myId].wheelSpeed < kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.4f) KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
 			if (kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec).z > 0) {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
 				if (dir > 0) {
-					KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 1;
-					KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
+					KarInput.botInputs[adjustedId,(int)KarKey.Right] = 1;
+					KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
 				}
 				else {
-					KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-					KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 1;
+					KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+					KarInput.botInputs[adjustedId,(int)KarKey.Left] = 1;
 				}
 				yield return StartCoroutine(WaitForFixedUpdates(12));
 				foundTarget = true;
@@ -310,10 +310,10 @@ public partial class CamScript : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 		if (counter >= 120) yield return StartCoroutine(BotSafe180(adjustedId, -kars[BotStates[adjustedId].myId].rigidbody.angularVelocity.y));
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 	}
 
 	public virtual IEnumerator BotReverseToTarget(int adjustedId, float dir)
@@ -321,17 +321,17 @@ public partial class CamScript : MonoBehaviour
 		int counter = 0;
 		bool foundTarget = false;
 		if (dir < 0) {
-			KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 1;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Right] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
 		}
 		else {
-			KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Left] = 1;
 		}
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 1;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 1;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 		while (counter < 120 && !foundTarget && BotStates[adjustedId].roundNum == roundNum) {
 			if (kars[BotStates[adjustedId].myId].heatFactor > 0.3f) {
 	           	yield return StartCoroutine(BotToSafety(adjustedId));
@@ -345,20 +345,20 @@ public partial class CamScript : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 		}
 		if (counter >= 120) yield return StartCoroutine(BotSafe180(adjustedId, -kars[BotStates[adjustedId].myId].rigidbody.angularVelocity.y));
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 	}
 
 	public virtual IEnumerator BotRunWithFlag(int adjustedId)
 	{
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
-		while (mutators[(int)Mutators.AimDistracts] && (captureFlagInstance.followTarget == BotStates[adjustedId].myId && BotStates[adjustedId].roundNum == roundNum)) {
-			if (gameMode == (int)GameMode.Football) {
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
+		while (mutators[(int)Mutators.HoldTheFlag] && (captureFlagInstance.followTarget == BotStates[adjustedId].myId && BotStates[adjustedId].roundNum == roundNum)) {
+			if (gameMode == (int)GameMode.KarBall) {
 				if (kars[BotStates[adjustedId].myId].teamChill) BotStates[adjustedId].targetVec = chillGoalPos;
 				else BotStates[adjustedId].targetVec = heatGoalPos;
 	        	tempVec = kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec);
@@ -369,70 +369,70 @@ public partial class CamScript : MonoBehaviour
 					else yield return StartCoroutine(BotReverseToTarget(adjustedId, temp));
 				}
 				if (temp > 0) {
-					KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-					KarInput.botInputs[adjustedId,(int)KarInpt.Right] = temp;
+					KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+					KarInput.botInputs[adjustedId,(int)KarKey.Right] = temp;
 				}
 				else {
-					KarInput.botInputs[adjustedId,(int)KarInpt.Left] = -temp;
-					KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
+					KarInput.botInputs[adjustedId,(int)KarKey.Left] = -temp;
+					KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
 				}
-				KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
+				KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
 			}
 			else {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
+				KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
 				BotStates[adjustedId].safetyColour = getSafetyColour(kars[BotStates[adjustedId].myId].transform.position);
 	            BotStates[adjustedId].surfaceColour = getBoundaryColour(kars[BotStates[adjustedId].myId].transform.position);
 	            tempVec = ColourToVec(BotStates[adjustedId].safetyColour);
 	            safetyDir = kars[BotStates[adjustedId].myId].transform.InverseTransformDirection(tempVec);
 	            if (safetyDir.x > 0) {
-	                KarInput.botInputs[adjustedId,(int)KarInpt.Right] = Mathf.Min(safetyDir.x * 1.25f, 1f);
-	                KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
+	                KarInput.botInputs[adjustedId,(int)KarKey.Right] = Mathf.Min(safetyDir.x * 1.25f, 1f);
+	                KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
 	            }
 	            else {
-	                KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-	                KarInput.botInputs[adjustedId,(int)KarInpt.Left] = Mathf.Min(-safetyDir.x * 1.25f, 1f);
+	                KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+	                KarInput.botInputs[adjustedId,(int)KarKey.Left] = Mathf.Min(-safetyDir.x * 1.25f, 1f);
 	            }
 	            Debug.Log(safetyDir.ToString());
 	            if (safetyDir.z < 0 && (BotStates[adjustedId].surfaceColour.r > 0 || BotStates[adjustedId].safetyColour.a > 0.3f)) {
 	                BotStates[adjustedId].targetVec = kars[BotStates[adjustedId].myId].transform.position + tempVec * 100f;
 	                yield return StartCoroutine(BotForwardToTarget(adjustedId, safetyDir.x + Random.Range(-0.5f, 0.5f)));
-	                KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-	                KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
+	                KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+	                KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
 	            }
 			}
         	yield return new WaitForFixedUpdate();
 		}
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 	}
 
 	public virtual IEnumerator BotRecovery(int adjustedId)
 	{
 		yield return StartCoroutine(WaitForFixedUpdates(30));
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 		while (kars[BotStates[adjustedId].myId].friction < 0.8f && BotStates[adjustedId].roundNum == roundNum) {
 			tempVec.x = Mathf.Sign(Vector3.Dot(kars[BotStates[adjustedId].myId].transform.right, kars[BotStates[adjustedId].myId].rigidbody.velocity));
 			tempVec.y = Vector3.Dot(kars[BotStates[adjustedId].myId].transform.forward, kars[BotStates[adjustedId].myId].rigidbody.velocity) / Mathf.Max(kars[BotStates[adjustedId].myId].rigidbody.velocity.magnitude, 1f);
 			if (tempVec.x * Mathf.Sign(tempVec.y) < 0) {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 1;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Right] = 1;
+				KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
 			}
 			else {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 1;
+				KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Left] = 1;
 			}
 	        yield return StartCoroutine(WaitForFixedUpdates(15));
 			if (tempVec.y < -0.7f) yield return StartCoroutine(BotTapBoost(adjustedId));
 		}
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 	}
 
 	public virtual IEnumerator BotToSafety(int adjustedId)
@@ -444,32 +444,32 @@ public partial class CamScript : MonoBehaviour
 			safetyDir = kars[BotStates[adjustedId].myId].transform.InverseTransformDirection(safetyDir);
 			turnStrength = Mathf.Lerp(1f, Mathf.Abs(safetyDir.x), safetyDir.z * 0.5f + 0.5f);
 			if (safetyDir.x < 0) {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Left] = turnStrength;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Left] = turnStrength;
+				KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
 			}
 			else {
-				KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-				KarInput.botInputs[adjustedId,(int)KarInpt.Right] = turnStrength;
+				KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+				KarInput.botInputs[adjustedId,(int)KarKey.Right] = turnStrength;
 			}
-			KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 1;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 			yield return new WaitForFixedUpdate();
 			BotStates[adjustedId].safetyColour = getSafetyColour(kars[BotStates[adjustedId].myId].transform.position);
 	        BotStates[adjustedId].surfaceColour = getBoundaryColour(kars[BotStates[adjustedId].myId].transform.position);
 		}
 		while (roundNum == BotStates[adjustedId].roundNum && kars[BotStates[adjustedId].myId].wheelSpeed > 0) {
-			KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 1;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Left] = 0;
-			KarInput.botInputs[adjustedId,(int)KarInpt.Right] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Down] = 1;
+			KarInput.botInputs[adjustedId,(int)KarKey.Left] = 0;
+			KarInput.botInputs[adjustedId,(int)KarKey.Right] = 0;
 			yield return new WaitForFixedUpdate();
 		}
-		KarInput.botInputs[adjustedId,(int)KarInpt.Forward] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Brake] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Boost] = 0;
-		KarInput.botInputs[adjustedId,(int)KarInpt.Backwards] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
+		KarInput.botInputs[adjustedId,(int)KarKey.HandBrake] = 0;
 	}
 
 	public virtual Vector3 ColourToVec(Color colour)

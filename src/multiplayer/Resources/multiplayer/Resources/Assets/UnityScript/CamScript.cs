@@ -2,8 +2,41 @@ public partial class CamScript : UnityEngine.MonoBehaviour
 {
     internal sealed partial class ae : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
     {
+        internal PlayerKey cw;
+        
+        internal CamScript self;
+        
+        public ae(PlayerKey cw, CamScript self_)
+        {
+            this.cw = cw;
+            this.self = self_;
+        }
+        
+        public override System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> GetEnumerator()
+        {
+            return new CamScript.ae.af(cw, self);
+        }
+        
         internal sealed partial class af : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
         {
+            internal PlayerKey cw;
+            
+            internal CamScript cx;
+            
+            internal int cs;
+            
+            internal int ct;
+            
+            internal int cu;
+            
+            internal int cv;
+            
+            public af(PlayerKey cw, CamScript self_)
+            {
+                this.cw = cw;
+                this.cx = self_;
+            }
+            
             private System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> steps;
             
             public override bool MoveNext()
