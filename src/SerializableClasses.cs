@@ -119,7 +119,7 @@ public class KarInput : MonoBehaviour
 	{
 		int num = default(int);
 		num = 0;
-		while (num < 12 - 1)
+		while (num < 12)
 		{
 			int num2 = default(int);
 			num2 = 0;
