@@ -1,4 +1,6 @@
 // Test helpers: each test builds the example's scene afresh and runs the game through its frame loop.
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,13 +14,29 @@ public static class Game
 		Host.ThrowOnError = true;
 		PlayerPrefs.DeleteAll();
 		Random.seed = 1;
-		typeof(CamScript).TypeInitializer.Invoke(null, null);
-		typeof(KarInput).TypeInitializer.Invoke(null, null);
+		ResetStatics();
 		var scene = KarScene.Build();
 		scene.Frame();
 		scene.Choose(gameMode, players);
 		return scene;
 	}
+
+	static Dictionary<FieldInfo, object> initial;
+
+	// Puts CamScript's and KarInput's static fields back as a new run of the program starts with them.
+	static void ResetStatics()
+	{
+		if (initial == null)
+		{
+			initial = new Dictionary<FieldInfo, object>();
+			foreach (var type in new[] {typeof(CamScript), typeof(KarInput)})
+				foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!field.IsLiteral) initial[field] = Copy(field.GetValue(null));
+		}
+		foreach (var pair in initial) pair.Key.SetValue(null, Copy(pair.Value));
+	}
+
+	static object Copy(object value) => value is System.Array array ? array.Clone() : value;
 
 	// The same, then "play >" clicked and the startup countdown run out.
 	public static KarScene Start(int gameMode, params PlayerKey[] players)
