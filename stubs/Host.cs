@@ -33,7 +33,7 @@ namespace UnityEngine
             foreach (var g in all)
                 if (!g.IsPrefab) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
             all.Clear(); cos.Clear(); doomed.Clear(); fixedSeq = 0;
-            Time.Reset(); Input.Reset();
+            Time.Reset(); Input.Reset(); Physics.groundHeight = float.NegativeInfinity;
         }
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }

@@ -213,7 +213,16 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { hit = default; return false; }
+        // The host's ground: a level plane at this height that Raycast (without a layer mask) hits, as a collider would; none by default.
+        public static float groundHeight = float.NegativeInfinity;
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance)
+        {
+            var d = direction.normalized;
+            float t = (groundHeight - origin.y) / d.y;
+            bool found = d.y < 0 && t >= 0 && t <= distance;
+            hit = found ? new RaycastHit { point = origin + d * t, normal = Vector3.up, distance = t } : default;
+            return found;
+        }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = default; return false; }
         public static void IgnoreCollision(Collider a, Collider b) { }
     }
