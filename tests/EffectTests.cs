@@ -1,0 +1,206 @@
+// Jobs 15 and 17: the effect scripts where the game spawns them (or where the host's scene would hold them), and the older kar controller.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EffectTests
+{
+	static T Find<T>() where T : Component => Host.Objects.Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+
+	static T Place<T>(Vector3 at) where T : Component
+	{
+		var thing = new GameObject(typeof(T).Name);
+		thing.AddComponent<Renderer>();
+		thing.transform.position = at;
+		return thing.AddComponent<T>();
+	}
+
+	static bool Faces(Component c) => Vector3.Dot(c.transform.forward, (Camera.main.transform.position - c.transform.position).normalized) > 0.999f;
+
+	// Holds K1's boost until the kar overheats and explodes; returns the explosion.
+	static ScarScript Overheat(KarScene scene)
+	{
+		Input.SetKey(KeyCode.RightShift, true);
+		for (int i = 0; i < 400 && Find<ScarScript>() == null; i++) scene.Frame();
+		Input.SetKey(KeyCode.RightShift, false);
+		return Find<ScarScript>();
+	}
+
+	[Fact]
+	public void EffectsRunTheirLifecycleWhereTheGameSpawnsThem()
+	{
+		var scene = Game.Choose(1, PlayerKey.K1, PlayerKey.B1, PlayerKey.B2);
+		CamScript.victory = 1;
+		scene.cam.lifeChoice = 1;
+		var line = Place<LineInitialiserScript>(Vector3.zero);
+		scene.Play();
+		scene.Frames(200);
+		Assert.Equal(1991, line.renderer.material.renderQueue);
+		var kar = CamScript.kars[0];
+		var back = scene.cam.bDropInstance;
+		Assert.True(back.renderer.enabled);
+		Assert.True(Vector3.Distance(scene.cam.transform.TransformPoint(0, 0, 300), back.transform.position) < 0.01f);
+		float offset = kar.selectorInst.renderer.material.GetFloat("_UVOffset");
+		var circle = Place<WinnerCircleScript>(kar.transform.position);
+		scene.Frames(3);
+		Assert.True(Faces(kar.selectorInst) && kar.selectorInst.renderer.material.GetFloat("_UVOffset") > offset);
+		Assert.InRange(circle.transform.localScale.x, 1, 9999);
+
+		Input.SetKey(KeyCode.RightShift, true);
+		scene.Frames(20);
+		Input.SetKey(KeyCode.RightShift, false);
+		scene.Frame();
+		var flash = kar.boostFlashInst;
+		Assert.True(flash.renderer.enabled && flash.intensity > 4 && Faces(flash));
+		scene.Frames(40);
+		Assert.False(flash.renderer.enabled);
+		Assert.Equal(0, flash.intensity);
+
+		var scar = Overheat(scene);
+		var shock = Find<ShockScript>();
+		var shroom = Find<ShroomScript>();
+		var stem = Find<StemScript>();
+		Assert.True(shroom.transform.parent == scar.transform && stem.transform.parent == scar.transform);
+		float y = shroom.transform.position.y, size = shock.transform.localScale.x;
+		scene.Frames(10);
+		Assert.True(shock.transform.localScale.x > size && shock.renderer.material.GetFloat("_Intensity") < 1);
+		Assert.True(shroom.transform.position.y > y && shroom.renderer.material.GetFloat("_Intensity") < 6 && stem.renderer.material.GetFloat("_Clip") > 0.5f);
+		scene.Frames(30);
+		Assert.True(shock == null);
+		scene.Frames(350);
+		Assert.True(shroom == null && stem == null && scar != null);
+		Assert.InRange(scar.renderer.material.color.a, 0.01f, 0.99f);
+		int round = CamScript.roundNum, frames = 0;
+		while (scar != null && frames++ < 1000) scene.Frame();
+		Assert.True(scar == null);
+		Assert.Equal(round, CamScript.roundNum);
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Assert.Equal(10000, circle.transform.localScale.x);
+	}
+
+	[Fact]
+	public void EffectsGoAtANewRoundAndWhenPlayEndsAndTheBackgroundScalesAndHides()
+	{
+		var scene = Game.Choose(0, PlayerKey.K1, PlayerKey.B1);
+		scene.cam.roundsChoice = 1;
+		var back = scene.cam.bDropInstance.renderer;
+		Assert.False(back.enabled);
+		scene.Play();
+		scene.Frames(200);
+		Screen.width = 3600;
+		scene.Frame();
+		float wideX = back.material.GetFloat("_XScale"), wideY = back.material.GetFloat("_YScale");
+		Screen.width = 1440;
+		scene.Frame();
+		Assert.Equal((1f, 0.5f), (wideX, wideY));
+		Assert.Equal((0.8f, 1f), (back.material.GetFloat("_XScale"), back.material.GetFloat("_YScale")));
+
+		var circle = Place<WinnerCircleScript>(Vector3.zero);
+		Input.SetKey(KeyCode.Escape, true);
+		scene.Frames(5);
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
+		Assert.True(circle != null && back.enabled);
+		scene.Frame();
+		Input.SetKey(KeyCode.Escape, true);
+		scene.Frame();
+		Input.SetKey(KeyCode.Escape, false);
+
+		var scar = Overheat(scene);
+		var shroom = Find<ShroomScript>();
+		int round = CamScript.roundNum, frames = 0;
+		while (CamScript.roundNum == round && frames++ < 1000) scene.Frame();
+		Assert.True(scar != null && circle != null);
+		scene.Frame();
+		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
+		Assert.True(scar == null && shroom == null && circle == null && back.enabled);
+
+		circle = Place<WinnerCircleScript>(Vector3.zero);
+		Overheat(scene);
+		while (CamScript.mainMenu == MenuState.Playing && frames++ < 2000) scene.Frame();
+		Assert.Equal(MenuState.Victory, CamScript.mainMenu);
+		scene.Frame();
+		Assert.True(circle == null && Find<ScarScript>() == null);
+		Assert.False(back.enabled);
+	}
+
+	// The older kar as the host would build it: a body with its wheel prefab and four wheel mounts, on a ground the host sets.
+	static KarScriptBackup OldKar()
+	{
+		var body = new GameObject("Old Kar");
+		body.AddComponent<Rigidbody>();
+		var kar = body.AddComponent<KarScriptBackup>();
+		kar.wheel = Host.Prefab("Wheel").transform;
+		kar.wheels = new Transform[4];
+		kar.localPositions = new[] {new Vector3(-1, -0.5f, 1.2f), new Vector3(1, -0.5f, 1.2f), new Vector3(-1, -0.5f, -1.2f), new Vector3(1, -0.5f, -1.2f)};
+		kar.hitPositions = new Vector3[4];
+		kar.generalVectors = new Vector3[4];
+		kar.wheelLengths = new float[4];
+		kar.frictionLookup = new float[] {1, 0.8f, 0.5f, 0.3f, 0.15f, 0.05f};
+		kar.inverseMoment = 0.001f;
+		kar.inverseFrictionScale = 0.1f;
+		kar.gravityForce = 0.5f;
+		kar.accelerateFactor = 2;
+		kar.maxWheelSpeed = 40;
+		kar.minWheelSpeed = -20;
+		kar.wheelDrag = 1;
+		kar.maxSpinSpeed = 0.03f;
+		kar.turnRate = 0.005f;
+		kar.wheelLength = 1;
+		kar.dampingPressureOffset = 0.2f;
+		kar.dampingPressureStrength = kar.dampingCurve = kar.suspensionPressureStrength = kar.suspensionCurve = 1;
+		kar.maxPressureFactor = 100;
+		body.transform.position = new Vector3(0, 1, 0);
+		Physics.groundHeight = 0;
+		return kar;
+	}
+
+	static void Drive(KarScene scene, int frames, params KeyCode[] keys)
+	{
+		foreach (var key in keys) Input.SetKey(key, true);
+		scene.Frames(frames);
+		foreach (var key in keys) Input.SetKey(key, false);
+	}
+
+	[Fact]
+	public void OlderKarDrivesOnItsSuspensionAndShowsFrictionAndSpin()
+	{
+		var scene = Game.Choose(0, PlayerKey.K1, PlayerKey.B1);
+		var kar = OldKar();
+		var body = kar.rigidbody;
+		scene.Frames(100);
+		Assert.Equal(4, kar.numGroundContacts);
+		Assert.InRange(body.position.y, 1, 2);
+		Drive(scene, 100, KeyCode.UpArrow);
+		Assert.True(body.position.z > 30 && body.velocity.z > 20 && kar.wheelSpeed == 40);
+		Drive(scene, 50, KeyCode.UpArrow, KeyCode.LeftArrow);
+		Assert.Equal(-0.03f, kar.spinSpeed);
+		Assert.Contains(kar.spinSpeed.ToString(), GUI.drawnText);
+		Assert.Contains(kar.friction.ToString(), GUI.drawnText);
+		Assert.True(body.transform.forward.x < -0.5f && body.angularVelocity.y < 0);
+		Drive(scene, 100, KeyCode.Space);
+		Assert.True(body.velocity.magnitude < 1 && kar.wheelSpeed == 0 && kar.spinSpeed == 0);
+		Assert.InRange(body.position.y, 1, 2);
+	}
+
+	[Fact]
+	public void OlderKarReversesSteersRightBrakesWithBothPedalsAndCannotDriveInTheAir()
+	{
+		var scene = Game.Choose(0, PlayerKey.K1, PlayerKey.B1);
+		var kar = OldKar();
+		var body = kar.rigidbody;
+		scene.Frames(100);
+		Drive(scene, 60, KeyCode.DownArrow);
+		Assert.True(body.position.z < -10 && kar.wheelSpeed == -20);
+		Drive(scene, 60, KeyCode.UpArrow, KeyCode.RightArrow);
+		Assert.True(kar.spinSpeed == 0.03f && body.angularVelocity.y > 0 && body.transform.forward.x > 0.5f);
+		Drive(scene, 30, KeyCode.UpArrow, KeyCode.DownArrow);
+		Assert.True(body.velocity.magnitude < 1 && kar.wheelSpeed == 0);
+		Physics.groundHeight = float.NegativeInfinity;
+		Drive(scene, 10, KeyCode.UpArrow);
+		Assert.True(kar.numGroundContacts == 0 && kar.wheelSpeed == 20 && body.velocity.y < 0);
+		Assert.True(new Vector2(body.velocity.x, body.velocity.z).magnitude < 1);
+		scene.Frames(5);
+		Assert.Equal(15, kar.wheelSpeed);
+	}
+}
