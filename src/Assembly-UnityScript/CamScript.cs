@@ -492,6 +492,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour {
 			{
 				mainMenu = MenuState.Playing;
 				rumbleSource.Play();
+				heatScore = chillScore = 0;
 				initialiseKars();
 			}
 		}
