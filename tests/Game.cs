@@ -21,18 +21,19 @@ public static class Game
 		return scene;
 	}
 
-	static Dictionary<FieldInfo, object> initial;
+	static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
 
-	// Puts CamScript's and KarInput's static fields back as a new run of the program starts with them.
+	// CamScript's and KarInput's static fields as a new run of the program starts with them, before any test runs.
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void KeepStatics()
+	{
+		foreach (var type in new[] {typeof(CamScript), typeof(KarInput)})
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!field.IsLiteral) initial[field] = Copy(field.GetValue(null));
+	}
+
 	static void ResetStatics()
 	{
-		if (initial == null)
-		{
-			initial = new Dictionary<FieldInfo, object>();
-			foreach (var type in new[] {typeof(CamScript), typeof(KarInput)})
-				foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!field.IsLiteral) initial[field] = Copy(field.GetValue(null));
-		}
 		foreach (var pair in initial) pair.Key.SetValue(null, Copy(pair.Value));
 	}
 
