@@ -1,5 +1,6 @@
 // The example: a player's session of KarBOOM on the stand-in.
 // dotnet run --project play -- MODE PLAYERS... [OPTIONS...] [SECONDS]
+// dotnet run --project play -- old      (the older kar controller, KarScriptBackup, driven with the arrow keys and space)
 //   MODE     0 Showdown, 1 FreeForAll, 2 KingOfTheHill, 3 Gamble, 4 KarBall
 //   PLAYERS  k1-k4 keyboards, g1-g8 pads, b1-b8 bots (bots drive themselves; the others stand idle)
 //   OPTIONS  weakspot, slowmo, battleball, holdtheflag (mutators); time, lives, score (victory rule); teams
@@ -13,6 +14,11 @@ public static class Program
 	{
 		var scene = KarScene.Build();
 		scene.Frame();
+		if (args.Length > 0 && args[0] == "old")
+		{
+			OldKar(scene);
+			return;
+		}
 		var players = new List<PlayerKey>();
 		float seconds = 120;
 		int victory = 0, gameMode = int.Parse(args.Length > 0 ? args[0] : "0");
@@ -56,6 +62,18 @@ public static class Program
 		}
 		Console.WriteLine("== stopped at " + CamScript.mainMenu + " after " + Time.realtimeSinceStartup.ToString("0.0") + " s");
 		Results(players);
+	}
+
+	static void OldKar(KarScene scene)
+	{
+		var kar = scene.OldKar();
+		foreach (var (keys, what) in new[] {(new KeyCode[0], "rests"), (new[] {KeyCode.UpArrow}, "up"), (new[] {KeyCode.UpArrow, KeyCode.LeftArrow}, "up and left"), (new[] {KeyCode.Space}, "space"), (new[] {KeyCode.DownArrow}, "down")})
+		{
+			foreach (var key in keys) Input.SetKey(key, true);
+			scene.Frames(50);
+			foreach (var key in keys) Input.SetKey(key, false);
+			Console.WriteLine("old kar, " + what + ": position " + kar.transform.position + ", speed " + kar.rigidbody.velocity.magnitude.ToString("0.0") + ", wheels on the ground " + kar.numGroundContacts + ", screen shows: " + string.Join(" | ", GUI.drawnText));
+		}
 	}
 
 	static void Results(List<PlayerKey> players)

@@ -125,36 +125,6 @@ public class EffectTests
 	}
 
 	// The older kar as the host would build it: a body with its wheel prefab and four wheel mounts, on a ground the host sets.
-	static KarScriptBackup OldKar()
-	{
-		var body = new GameObject("Old Kar");
-		body.AddComponent<Rigidbody>();
-		var kar = body.AddComponent<KarScriptBackup>();
-		kar.wheel = Host.Prefab("Wheel").transform;
-		kar.wheels = new Transform[4];
-		kar.localPositions = new[] {new Vector3(-1, -0.5f, 1.2f), new Vector3(1, -0.5f, 1.2f), new Vector3(-1, -0.5f, -1.2f), new Vector3(1, -0.5f, -1.2f)};
-		kar.hitPositions = new Vector3[4];
-		kar.generalVectors = new Vector3[4];
-		kar.wheelLengths = new float[4];
-		kar.frictionLookup = new float[] {1, 0.8f, 0.5f, 0.3f, 0.15f, 0.05f};
-		kar.inverseMoment = 0.001f;
-		kar.inverseFrictionScale = 0.1f;
-		kar.gravityForce = 0.5f;
-		kar.accelerateFactor = 2;
-		kar.maxWheelSpeed = 40;
-		kar.minWheelSpeed = -20;
-		kar.wheelDrag = 1;
-		kar.maxSpinSpeed = 0.03f;
-		kar.turnRate = 0.005f;
-		kar.wheelLength = 1;
-		kar.dampingPressureOffset = 0.2f;
-		kar.dampingPressureStrength = kar.dampingCurve = kar.suspensionPressureStrength = kar.suspensionCurve = 1;
-		kar.maxPressureFactor = 100;
-		body.transform.position = new Vector3(0, 1, 0);
-		Physics.groundHeight = 0;
-		return kar;
-	}
-
 	static void Drive(KarScene scene, int frames, params KeyCode[] keys)
 	{
 		foreach (var key in keys) Input.SetKey(key, true);
@@ -166,7 +136,7 @@ public class EffectTests
 	public void OlderKarDrivesOnItsSuspensionAndShowsFrictionAndSpin()
 	{
 		var scene = Game.Choose(0, PlayerKey.K1, PlayerKey.B1);
-		var kar = OldKar();
+		var kar = scene.OldKar();
 		var body = kar.rigidbody;
 		scene.Frames(100);
 		Assert.Equal(4, kar.numGroundContacts);
@@ -187,7 +157,7 @@ public class EffectTests
 	public void OlderKarReversesSteersRightBrakesWithBothPedalsAndCannotDriveInTheAir()
 	{
 		var scene = Game.Choose(0, PlayerKey.K1, PlayerKey.B1);
-		var kar = OldKar();
+		var kar = scene.OldKar();
 		var body = kar.rigidbody;
 		scene.Frames(100);
 		Drive(scene, 60, KeyCode.DownArrow);
