@@ -81,7 +81,7 @@ public static class Program
 		foreach (var player in players)
 		{
 			var kar = CamScript.kars[(int)player];
-			Console.WriteLine("   " + player + (CamScript.teamEnabled ? (kar.teamChill ? " chill" : " heat") : "") + ": score " + kar.score + ", lives " + (kar.lives == int.MaxValue ? "-" : kar.lives.ToString()) + ", rounds won " + kar.roundsWon);
+			Console.WriteLine("   " + player + (CamScript.teamEnabled ? (kar.teamChill ? " chill" : " heat") : "") + ": score " + kar.score + ", lives " + (kar.lives > 1000000 ? "-" : kar.lives.ToString()) + ", rounds won " + kar.roundsWon);
 		}
 		if (CamScript.teamEnabled)
 			Console.WriteLine("   teams: heat " + CamScript.heatScore + " (rounds " + CamScript.heatRoundsWon + "), chill " + CamScript.chillScore + " (rounds " + CamScript.chillRoundsWon + ")");
