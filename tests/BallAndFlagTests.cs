@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-public class BallAndFlagTests : IDisposable
+public class BallAndFlagTests
 {
 	static readonly KeyCode[] Arrows = {KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.RightArrow}, Wasd = {KeyCode.W, KeyCode.A, KeyCode.D};
 
@@ -48,21 +48,8 @@ public class BallAndFlagTests : IDisposable
 		Until(scene, 300, () => !CamScript.celebratingGoal);
 	}
 
-	// Game.Choose's TypeInitializer.Invoke does not run CamScript's static initializers again, so the rules, menu and
-	// round flags these tests set are put back to a fresh start's values before and after each test.
-	public BallAndFlagTests() => Dispose();
-
-	public void Dispose()
-	{
-		Array.Clear(CamScript.mutators);
-		CamScript.victory = CamScript.chillScore = CamScript.heatScore = 0;
-		CamScript.mainMenu = MenuState.MainMenu;
-		CamScript.roundOver = CamScript.celebratingGoal = CamScript.respawnTriggering = false;
-	}
-
 	KarScene Start(int gameMode, Action rules, params PlayerKey[] players)
 	{
-		Dispose();
 		var scene = Game.Choose(gameMode, players);
 		rules?.Invoke();
 		scene.Play();
