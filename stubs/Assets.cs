@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color c) => px[Wrap(y, height) * width + Wrap(x, width)] = c;
         public Color GetPixel(int x, int y) => px[Wrap(y, height) * width + Wrap(x, width)];
-        public void Apply() { }
 
         public Color GetPixelBilinear(float u, float v)
         {
@@ -64,7 +63,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetTexture(string name, Texture value) => textures[name] = value;
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
     }
 
     public class Renderer : Component

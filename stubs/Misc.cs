@@ -65,12 +65,9 @@ namespace UnityEngine
         public static bool HasKey(string key) => data.ContainsKey(key);
         public static int GetInt(string key, int def = 0) => data.TryGetValue(key, out var v) && v is int i ? i : def;
         public static float GetFloat(string key, float def = 0f) => data.TryGetValue(key, out var v) && v is float f ? f : def;
-        public static string GetString(string key, string def = "") => data.TryGetValue(key, out var v) && v is string s ? s : def;
         public static void SetInt(string key, int v) => data[key] = v;
         public static void SetFloat(string key, float v) => data[key] = v;
-        public static void SetString(string key, string v) => data[key] = v;
         public static void DeleteAll() => data.Clear();
-        public static void Save() { }
     }
 
     public static class Debug
@@ -82,8 +79,6 @@ namespace UnityEngine
             Console.Out.WriteLine(s);
             Logged?.Invoke(s);
         }
-        public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
@@ -104,7 +99,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isWebPlayer => false;
-        public static void Quit() { }
     }
 
     public static class AudioListener
@@ -116,9 +110,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float pitch = 1f, volume = 1f;
-        public bool loop, mute;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;

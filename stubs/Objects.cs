@@ -116,8 +116,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public int childCount => kids.Count;
-        public Transform GetChild(int i) => kids[i];
         public Transform parent
         {
             get => p;
