@@ -11,8 +11,8 @@ using UnityEngine;
 public class KarScene
 {
 	public const float LevelRadius = 300, SpawnRadius = 200, KarHeight = 1, BallHeight = 3, TouchDistance = 5, FlagReach = 6;
+	public static readonly Rect PlayButton = new Rect(1166, 0, 224, 80);
 	public CamScript cam;
-	public GameObject[] levelPrefabs = new GameObject[8];
 	readonly HashSet<Rigidbody> grounded = new HashSet<Rigidbody>();
 	readonly HashSet<(Rigidbody, Rigidbody)> touching = new HashSet<(Rigidbody, Rigidbody)>();
 
@@ -107,7 +107,7 @@ public class KarScene
 				sand.lastInactive = new bool[20];
 			}
 			if (i == 7) level.AddComponent<OvergrowthScript>();
-			levelPrefabs[i] = cam.levels[i] = level;
+			cam.levels[i] = level;
 			cam.levelRenderer[i] = level.renderer;
 			cam.levelTex[i] = heat;
 			cam.safetyTex[i] = safety;
@@ -335,7 +335,7 @@ public class KarScene
 	{
 		CamScript.mainMenu = MenuState.PlayerSelect;
 		Frames(2);
-		Click(ScreenPoint(new Rect(1166, 0, 224, 80)));
+		Click(ScreenPoint(PlayButton));
 		Frames(3);
 	}
 }

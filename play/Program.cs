@@ -47,7 +47,7 @@ public static class Program
 		{
 			if (frame == 3)
 			{
-				Input.mousePosition = scene.ScreenPoint(new Rect(1166, 0, 224, 80));
+				Input.mousePosition = scene.ScreenPoint(KarScene.PlayButton);
 				Input.SetMouseButton(0, true);
 			}
 			if (frame == 4) Input.SetMouseButton(0, false);

@@ -36,8 +36,6 @@ namespace UnityEngine
             Time.Reset(); Input.Reset(); Physics.groundHeight = float.NegativeInfinity;
         }
 
-        public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
-
         public static void Frame()
         {
             Time.real += 0.02; Time.frameCount++;

@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests
 {
 	static readonly Rect Back = new Rect(50, 0, 224, 80), Stage = new Rect(274, 0, 223, 80), Players = new Rect(497, 0, 223, 80),
-		Rules = new Rect(720, 0, 223, 80), Mutators = new Rect(943, 0, 223, 80), PlayButton = new Rect(1166, 0, 224, 80);
+		Rules = new Rect(720, 0, 223, 80), Mutators = new Rect(943, 0, 223, 80);
 
 	[Fact]
 	public void TopBarSwitchesScreens()
