@@ -48,15 +48,6 @@ public class BallAndFlagTests
 		Until(scene, 300, () => !CamScript.celebratingGoal);
 	}
 
-	KarScene Start(int gameMode, Action rules, params PlayerKey[] players)
-	{
-		var scene = Game.Choose(gameMode, players);
-		rules?.Invoke();
-		scene.Play();
-		scene.Frames(200);
-		return scene;
-	}
-
 	[Fact]
 	public void KarBallGoalScoresForTheTeamThatTouchedLastThenAllKarsRespawnAndCountDown()
 	{
@@ -117,7 +108,7 @@ public class BallAndFlagTests
 	[Fact]
 	public void CarryingTheFlagIntoTheOwnGoalScoresInKarBallWithoutABall()
 	{
-		var scene = Start(4, () => CamScript.mutators[3] = true, PlayerKey.K1, PlayerKey.K2);
+		var scene = Game.Start(4, () => CamScript.mutators[3] = true, PlayerKey.K1, PlayerKey.K2);
 		var chill = CamScript.kars[1];
 		var flag = scene.cam.captureFlagInstance;
 		Assert.False(CamScript.ballInstance.gameObject.activeSelf);
@@ -137,7 +128,7 @@ public class BallAndFlagTests
 	[Fact]
 	public void TheHeavyBallMarksTheKarThatTouchedItAndOverheatsOnHotGround()
 	{
-		var scene = Start(1, () => CamScript.mutators[2] = true, PlayerKey.K1, PlayerKey.K2);
+		var scene = Game.Start(1, () => CamScript.mutators[2] = true, PlayerKey.K1, PlayerKey.K2);
 		KarScript one = CamScript.kars[0], two = CamScript.kars[1];
 		var ball = CamScript.ballInstance;
 		Assert.True(ball.isHeavy && ball.gameObject.activeSelf);
@@ -155,7 +146,7 @@ public class BallAndFlagTests
 	[Fact]
 	public void TheFlagCarrierEarnsPointsUntilAnOpponentBumpsItAway()
 	{
-		var scene = Start(1, () => CamScript.mutators[3] = true, PlayerKey.K1, PlayerKey.K2);
+		var scene = Game.Start(1, () => CamScript.mutators[3] = true, PlayerKey.K1, PlayerKey.K2);
 		KarScript one = CamScript.kars[0], two = CamScript.kars[1];
 		var flag = scene.cam.captureFlagInstance;
 		Assert.Equal(scene.cam.zeroFlagVec, flag.transform.position);
@@ -177,7 +168,7 @@ public class BallAndFlagTests
 	[Fact]
 	public void FlagPointsNeedTheMutatorAndNoLivesRuleGoToTheTeamAndTheFlagDropsWhenItsCarrierFalls()
 	{
-		var scene = Start(1, null, PlayerKey.K1, PlayerKey.K2);
+		var scene = Game.Start(1, null, PlayerKey.K1, PlayerKey.K2);
 		var flag = scene.cam.captureFlagInstance;
 		var one = CamScript.kars[0];
 		one.transform.position = flag.transform.position;
@@ -185,7 +176,7 @@ public class BallAndFlagTests
 		Assert.False(flag.myChild.renderer.enabled);
 		Assert.Equal(-1, flag.followTarget);
 
-		scene = Start(1, () => { CamScript.mutators[3] = true; CamScript.victory = 1; }, PlayerKey.K1, PlayerKey.K2);
+		scene = Game.Start(1, () => { CamScript.mutators[3] = true; CamScript.victory = 1; }, PlayerKey.K1, PlayerKey.K2);
 		flag = scene.cam.captureFlagInstance;
 		one = CamScript.kars[0];
 		int lives = one.score;
@@ -194,7 +185,7 @@ public class BallAndFlagTests
 		Assert.Equal(0, flag.followTarget);
 		Assert.Equal(lives, one.score);
 
-		scene = Start(1, () => CamScript.mutators[3] = CamScript.teamEnabled = true, PlayerKey.K1, PlayerKey.K2);
+		scene = Game.Start(1, () => CamScript.mutators[3] = CamScript.teamEnabled = true, PlayerKey.K1, PlayerKey.K2);
 		flag = scene.cam.captureFlagInstance;
 		one = CamScript.kars[0];
 		one.transform.position = flag.transform.position;

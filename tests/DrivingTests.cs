@@ -4,13 +4,6 @@ using Xunit;
 
 public class DrivingTests
 {
-	static KarScene Play(KarScene scene)
-	{
-		scene.Play();
-		scene.Frames(200);
-		return scene;
-	}
-
 	static void Hold(KarScene scene, int frames, params KeyCode[] keys)
 	{
 		foreach (var k in keys) Input.SetKey(k, true);
@@ -122,7 +115,7 @@ public class DrivingTests
 	{
 		var scene = Game.Choose(1, PlayerKey.K1, PlayerKey.K2);
 		CamScript.mutators[1] = true;
-		Play(scene);
+		Game.Play(scene);
 		var kar = CamScript.kars[0];
 		Hold(scene, 20, KeyCode.RightShift);
 		scene.Frame();
@@ -170,7 +163,7 @@ public class DrivingTests
 		CamScript.teamEnabled = true;
 		CamScript.kars[1].teamChill = false;
 		CamScript.kars[1].teamColourChoice = 0;
-		Play(scene);
+		Game.Play(scene);
 		k1 = CamScript.kars[0]; k2 = CamScript.kars[1];
 		Bump(scene, KeyCode.W, KeyCode.UpArrow);
 		Assert.Null(k1.lastAggressor);
@@ -184,7 +177,7 @@ public class DrivingTests
 	{
 		var scene = Game.Choose(1, PlayerKey.K1, PlayerKey.K2);
 		CamScript.teamEnabled = true;
-		Play(scene);
+		Game.Play(scene);
 		KarScript k1 = CamScript.kars[0], k2 = CamScript.kars[1];
 		Bump(scene, KeyCode.W);
 		FallOff(scene);
@@ -196,7 +189,7 @@ public class DrivingTests
 		CamScript.teamEnabled = true;
 		CamScript.victory = 1;
 		scene.cam.lifeChoice = 1;
-		Play(scene);
+		Game.Play(scene);
 		k1 = CamScript.kars[0]; k2 = CamScript.kars[1];
 		Bump(scene, KeyCode.W);
 		FallOff(scene);
@@ -212,14 +205,14 @@ public class DrivingTests
 	{
 		var scene = Game.Choose(1, PlayerKey.K1, PlayerKey.K2);
 		CamScript.mutators[0] = true;
-		Play(scene);
+		Game.Play(scene);
 		KarScript k1 = CamScript.kars[0], k2 = CamScript.kars[1];
 		Bump(scene, KeyCode.W);
 		Assert.True(k1.gameObject.activeSelf && k2.gameObject.activeSelf);
 
 		scene = Game.Choose(1, PlayerKey.K1, PlayerKey.K2);
 		CamScript.mutators[0] = CamScript.mutators[2] = true;
-		Play(scene);
+		Game.Play(scene);
 		k1 = CamScript.kars[0]; k2 = CamScript.kars[1];
 		var ball = CamScript.ballInstance;
 		Vector3 ballAt = ball.transform.position, ballBefore = ball.rigidbody.velocity;
@@ -234,13 +227,13 @@ public class DrivingTests
 		CamScript.mutators[0] = CamScript.teamEnabled = true;
 		CamScript.kars[1].teamChill = false;
 		CamScript.kars[1].teamColourChoice = 0;
-		Play(scene);
+		Game.Play(scene);
 		RamFromBehind(scene);
 		Assert.True(CamScript.kars[0].gameObject.activeSelf);
 
 		scene = Game.Choose(4, PlayerKey.K1, PlayerKey.K2);
 		CamScript.mutators[0] = true;
-		Play(scene);
+		Game.Play(scene);
 		k1 = CamScript.kars[0];
 		ball = CamScript.ballInstance;
 		outward = new Vector3(k1.transform.position.x, 0, k1.transform.position.z).normalized;

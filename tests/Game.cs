@@ -40,9 +40,19 @@ public static class Game
 	static object Copy(object value) => value is System.Array array ? array.Clone() : value;
 
 	// The same, then "play >" clicked and the startup countdown run out.
-	public static KarScene Start(int gameMode, params PlayerKey[] players)
+	public static KarScene Start(int gameMode, params PlayerKey[] players) => Start(gameMode, null, players);
+
+	// The same with the rules the rules and mutator screens would set before "play >".
+	public static KarScene Start(int gameMode, System.Action rules, params PlayerKey[] players)
 	{
 		var scene = Choose(gameMode, players);
+		rules?.Invoke();
+		return Play(scene);
+	}
+
+	// "play >" clicked on a chosen scene and the startup countdown run out.
+	public static KarScene Play(KarScene scene)
+	{
 		scene.Play();
 		scene.Frames(200);
 		return scene;

@@ -10,12 +10,7 @@ public class RoundTests
 	// Starts a round of the mode with the rule choices the rules screen would set.
 	static KarScene Begin(int mode, int victory, bool teams, params PlayerKey[] players)
 	{
-		var scene = Game.Choose(mode, players);
-		CamScript.victory = victory;
-		CamScript.teamEnabled = teams;
-		scene.Play();
-		scene.Frames(200);
-		return scene;
+		return Game.Start(mode, () => { CamScript.victory = victory; CamScript.teamEnabled = teams; }, players);
 	}
 
 	// The given kars explode in one frame, then the round's results run their course.
