@@ -10,6 +10,12 @@ public class DelayedDingScript : MonoBehaviour
 	public bool livesToo;
 	public float delay = 0.5f;
 
+	//the value with deltaScore added, never below 0 with stopAtZero
+	public virtual int Added(int value)
+	{
+		return stopAtZero ? Mathf.Max(value + deltaScore, 0) : value + deltaScore;
+	}
+
 	public virtual void Update()
 	{
 		delay -= Time.deltaTime;
@@ -20,10 +26,10 @@ public class DelayedDingScript : MonoBehaviour
 		if (!CamScript.roundOver)
 		{
 			KarScript kar = CamScript.kars[index];
-			kar.score = stopAtZero ? Mathf.Max(kar.score + deltaScore, 0) : kar.score + deltaScore;
+			kar.score = Added(kar.score);
 			if (livesToo)
 			{
-				kar.lives = stopAtZero ? Mathf.Max(kar.lives + deltaScore, 0) : kar.lives + deltaScore;
+				kar.lives = Added(kar.lives);
 			}
 			CamScript.karScoreStrings[index] = kar.score.ToString();
 			CamScript.karLightUp[index] = deltaScore;
@@ -39,13 +45,13 @@ public class DelayedDingScript : MonoBehaviour
 			{
 				if (kar.teamChill)
 				{
-					CamScript.chillScore = stopAtZero ? Mathf.Max(CamScript.chillScore + deltaScore, 0) : CamScript.chillScore + deltaScore;
+					CamScript.chillScore = Added(CamScript.chillScore);
 					CamScript.chillLightUp = deltaScore;
 					if (deltaScore > 0) { CamScript.chillGoodTime = Time.time; } else { CamScript.chillBadTime = Time.time; }
 				}
 				else
 				{
-					CamScript.heatScore = stopAtZero ? Mathf.Max(CamScript.heatScore + deltaScore, 0) : CamScript.heatScore + deltaScore;
+					CamScript.heatScore = Added(CamScript.heatScore);
 					CamScript.heatLightUp = deltaScore;
 					if (deltaScore > 0) { CamScript.heatGoodTime = Time.time; } else { CamScript.heatBadTime = Time.time; }
 				}
