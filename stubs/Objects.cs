@@ -147,7 +147,6 @@ namespace UnityEngine
             var d = target - position;
             if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, Vector3.up);
         }
-        public void LookAt(Transform target) => LookAt(target.position);
         public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
     }
 
@@ -170,15 +169,10 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public PhysicMaterial material;
     }
 
-    public class PhysicMaterial : Object
-    {
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
-    }
+    public class PhysicMaterial : Object { }
 
     public struct ContactPoint
     {
@@ -194,7 +188,6 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 relativeVelocity { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Collision() { }
         public Collision(GameObject other, Vector3 relativeVelocity, params ContactPoint[] contacts)
         {
             gameObject = other; rigidbody = other.rigidbody; collider = other.collider;
