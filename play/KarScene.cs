@@ -91,6 +91,7 @@ public class KarScene
 		var spawns = new Vector3[16];
 		for (int i = 0; i < spawns.Length; i++)
 			spawns[i] = new Vector3(SpawnRadius * Mathf.Cos(i * Mathf.PI / 8), SpawnRadius * Mathf.Sin(i * Mathf.PI / 8), 0);
+		UnityEngine.Physics.groundHeight = 0; // the levels' surface, where kars rest at KarHeight
 		var levelTransform = Thing("Level Transform", false).transform;
 		levelTransform.rotation = Quaternion.Euler(90, 0, 0);
 		for (int i = 0; i < 8; i++)
@@ -229,7 +230,6 @@ public class KarScene
 		kar.dampingPressureStrength = kar.dampingCurve = kar.suspensionPressureStrength = kar.suspensionCurve = 1;
 		kar.maxPressureFactor = 100;
 		body.transform.position = new Vector3(0, 1, 0);
-		UnityEngine.Physics.groundHeight = 0;
 		return kar;
 	}
 

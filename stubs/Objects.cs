@@ -204,7 +204,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // The host's ground: a level plane at this height that Raycast (without a layer mask) hits, as a collider would; none by default.
+        // The host's ground: a level plane at this height that Raycast hits, as a collider would; none by default.
+        // The stand-in has no layers, and the level is all there is to hit, so the layer-mask overload finds it too.
         public static float groundHeight = float.NegativeInfinity;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance)
         {
@@ -214,7 +215,7 @@ namespace UnityEngine
             hit = found ? new RaycastHit { point = origin + d * t, normal = Vector3.up, distance = t } : default;
             return found;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = default; return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) => Raycast(origin, direction, out hit, distance);
         public static void IgnoreCollision(Collider a, Collider b) { }
     }
 

@@ -149,6 +149,7 @@ public class BallAndFlagTests
 		var scene = Game.Start(1, () => CamScript.mutators[3] = true, PlayerKey.K1, PlayerKey.K2);
 		KarScript one = CamScript.kars[0], two = CamScript.kars[1];
 		var flag = scene.cam.captureFlagInstance;
+		Assert.Equal(Vector3.zero, scene.cam.zeroFlagVec);
 		Assert.Equal(scene.cam.zeroFlagVec, flag.transform.position);
 		Assert.True(flag.myChild.renderer.enabled);
 		Until(scene, 300, () => flag.followTarget == 0, () => Steer(one, Arrows, flag.transform.position));
