@@ -15,6 +15,7 @@ public class KarScene
 	public CamScript cam;
 	readonly HashSet<Rigidbody> grounded = new HashSet<Rigidbody>();
 	readonly HashSet<(Rigidbody, Rigidbody)> touching = new HashSet<(Rigidbody, Rigidbody)>();
+	readonly HashSet<KarScript> atFlag = new HashSet<KarScript>();
 
 	public static KarScene Build()
 	{
@@ -287,7 +288,10 @@ public class KarScene
 		var flag = cam.captureFlagInstance;
 		foreach (var kar in CamScript.kars)
 			if (kar != null && kar.gameObject.activeInHierarchy && Vector3.Distance(kar.transform.position, flag.transform.position) <= FlagReach)
-				flag.gameObject.SendMessage("OnTriggerEnter", kar.collider);
+			{
+				if (atFlag.Add(kar)) flag.gameObject.SendMessage("OnTriggerEnter", kar.collider);
+			}
+			else atFlag.Remove(kar);
 	}
 
 	public void Frames(int count)
