@@ -86,6 +86,8 @@ public static class Program
 		if (CamScript.teamEnabled)
 			Console.WriteLine("   teams: heat " + CamScript.heatScore + " (rounds " + CamScript.heatRoundsWon + "), chill " + CamScript.chillScore + " (rounds " + CamScript.chillRoundsWon + ")");
 		string winner = CamScript.winnerId < 0 ? "none (a tie)" : CamScript.teamEnabled ? (CamScript.winnerId == 1 ? "team chill" : "team heat") : ((PlayerKey)CamScript.winnerId).ToString();
-		Console.WriteLine("   round " + CamScript.roundNum + " over: winner " + winner);
+		if (CamScript.mainMenu == MenuState.Victory) Console.WriteLine("   match over: winner " + winner);
+		else if (CamScript.roundOver) Console.WriteLine("   round " + CamScript.roundNum + " over: winner " + winner);
+		else Console.WriteLine("   round " + CamScript.roundNum + " is still being played");
 	}
 }
