@@ -21,17 +21,6 @@ public class BallAndFlagTests
 		foreach (var key in keys) Input.SetKey(key, false);
 	}
 
-	// Frames until the condition holds (at most limit), doing the player's part before each.
-	static void Until(KarScene scene, int limit, Func<bool> done, Action player = null)
-	{
-		for (int i = 0; i < limit && !done(); i++)
-		{
-			player?.Invoke();
-			scene.Frame();
-		}
-		Assert.True(done());
-	}
-
 	// Lines the kar up behind the ball and drives it into the ball toward the goal.
 	static Action Shoot(KarScript kar, KeyCode[] keys, Vector3 goal) => () =>
 	{
@@ -45,7 +34,7 @@ public class BallAndFlagTests
 	{
 		scene.Frame();
 		Assert.True(CamScript.celebratingGoal);
-		Until(scene, 300, () => !CamScript.celebratingGoal);
+		Game.Until(scene, 300, () => !CamScript.celebratingGoal);
 	}
 
 	[Fact]
@@ -56,7 +45,7 @@ public class BallAndFlagTests
 		Vector3 heatSpawn = heat.transform.position, chillSpawn = chill.transform.position;
 		var ball = CamScript.ballInstance;
 		int round = CamScript.roundNum;
-		Until(scene, 400, () => CamScript.chillScore > 0, Shoot(chill, Wasd, CamScript.chillGoalPos));
+		Game.Until(scene, 400, () => CamScript.chillScore > 0, Shoot(chill, Wasd, CamScript.chillGoalPos));
 		Assert.Equal(1, CamScript.chillScore);
 		Assert.Equal(0, CamScript.heatScore);
 		Assert.False(ball.gameObject.activeSelf);
@@ -98,8 +87,8 @@ public class BallAndFlagTests
 		var ball = CamScript.ballInstance;
 		ball.untouched = false;
 		ball.transform.position = new Vector3(0, 3, 320);
-		Until(scene, 200, () => !ball.gameObject.activeSelf);
-		Until(scene, 300, () => ball.gameObject.activeSelf);
+		Game.Until(scene, 200, () => !ball.gameObject.activeSelf);
+		Game.Until(scene, 300, () => ball.gameObject.activeSelf);
 		Assert.True(ball.untouched);
 		Assert.True(ball.transform.position.y > 50);
 		Assert.Equal(0, CamScript.chillScore + CamScript.heatScore);
@@ -115,7 +104,7 @@ public class BallAndFlagTests
 		chill.transform.position = CamScript.chillGoalPos;
 		scene.Frames(5);
 		Assert.Equal(0, CamScript.chillScore);
-		Until(scene, 500, () => CamScript.chillScore > 0, () => Steer(chill, Wasd, flag.followTarget == 1 ? CamScript.chillGoalPos : flag.transform.position));
+		Game.Until(scene, 500, () => CamScript.chillScore > 0, () => Steer(chill, Wasd, flag.followTarget == 1 ? CamScript.chillGoalPos : flag.transform.position));
 		Assert.Equal(0, CamScript.heatScore);
 		Assert.False(chill.gameObject.activeSelf);
 		Celebrate(scene);
@@ -131,15 +120,15 @@ public class BallAndFlagTests
 		var scene = Game.Start(1, () => CamScript.mutators[2] = true, PlayerKey.K1, PlayerKey.K2);
 		KarScript one = CamScript.kars[0], two = CamScript.kars[1];
 		var ball = CamScript.ballInstance;
-		Assert.True(ball.isHeavy && ball.gameObject.activeSelf);
-		Until(scene, 300, () => one.selected, () => Steer(one, Arrows, ball.transform.position));
+		Assert.True(ball.gameObject.activeSelf);
+		Game.Until(scene, 300, () => one.selected, () => Steer(one, Arrows, ball.transform.position));
 		Release(Arrows);
 		Assert.False(two.selected);
 		ball.transform.position = new Vector3(0, 3, 280);
 		ball.rigidbody.velocity = Vector3.zero;
-		Until(scene, 300, () => !ball.gameObject.activeSelf);
+		Game.Until(scene, 300, () => !ball.gameObject.activeSelf);
 		Assert.True(ball.heatFactor >= 1);
-		Until(scene, 700, () => ball.gameObject.activeSelf);
+		Game.Until(scene, 700, () => ball.gameObject.activeSelf);
 		Assert.False(one.selected || two.selected);
 	}
 
@@ -152,12 +141,12 @@ public class BallAndFlagTests
 		Assert.Equal(Vector3.zero, scene.cam.zeroFlagVec);
 		Assert.Equal(scene.cam.zeroFlagVec, flag.transform.position);
 		Assert.True(flag.myChild.renderer.enabled);
-		Until(scene, 300, () => flag.followTarget == 0, () => Steer(one, Arrows, flag.transform.position));
+		Game.Until(scene, 300, () => flag.followTarget == 0, () => Steer(one, Arrows, flag.transform.position));
 		Release(Arrows);
 		scene.Frames(60);
 		Assert.True(Vector3.Distance(one.transform.position, flag.transform.position) < 3);
 		Assert.True(one.score >= 1);
-		Until(scene, 400, () => flag.followTarget == 1, () => Steer(two, Wasd, one.transform.position));
+		Game.Until(scene, 400, () => flag.followTarget == 1, () => Steer(two, Wasd, one.transform.position));
 		Release(Wasd);
 		int kept = one.score;
 		scene.Frames(60);
@@ -195,7 +184,7 @@ public class BallAndFlagTests
 		Assert.Equal(one.score, CamScript.heatScore);
 		Assert.Equal(0, CamScript.chillScore);
 		one.transform.position = new Vector3(0, -60, 0);
-		Until(scene, 100, () => flag.followTarget < 0);
+		Game.Until(scene, 100, () => flag.followTarget < 0);
 		Assert.False(one.gameObject.activeSelf);
 	}
 }

@@ -1,50 +1,26 @@
 // Jobs 13 and 16: the bots (BotAI and its manoeuvres, started by CamScript's start) and the level hazards
 // (overgrowth on level 7, the sand storm on level 0, the spinning level 6), run through the example's scene.
-using System;
 using UnityEngine;
 using Xunit;
 using static PlayerKey;
 
 public class BotAndHazardTests
 {
-	// "play >" clicked on the chosen level with the chosen mutators; Start also runs the countdown out.
-	static KarScene Play(int level, int mode, PlayerKey[] players, params int[] mutators)
-	{
-		var scene = Game.Choose(mode, players);
-		CamScript.currentLevelIndex = level;
-		foreach (var m in mutators) CamScript.mutators[m] = true;
-		scene.Play();
-		return scene;
-	}
-
-	static KarScene Start(int level, int mode, PlayerKey[] players, params int[] mutators)
-	{
-		var scene = Play(level, mode, players, mutators);
-		scene.Frames(200);
-		return scene;
-	}
-
 	static KarScript Kar(PlayerKey p) => CamScript.kars[(int)p];
 	static int Target(KarScene scene, PlayerKey bot) => scene.cam.BotStates[(int)bot - 12].targetId;
 	static float Radius(KarScript kar) => new Vector2(kar.transform.position.x, kar.transform.position.z).magnitude;
 
-	static bool RunUntil(KarScene scene, Func<bool> done, int frames)
-	{
-		for (int f = 0; f < frames; f++) { if (done()) return true; scene.Frame(); }
-		return done();
-	}
-
 	[Fact]
 	public void ShowdownBotBumpsIdleKarsOffOneAfterTheOther()
 	{
-		var scene = Start(0, 0, new[] {K1, K2, B1});
+		var scene = Game.Start(0, K1, K2, B1);
 		bool bumpedK1 = false, bumpedK2 = false;
-		Assert.True(RunUntil(scene, () =>
+		Game.Until(scene, 4000, () =>
 		{
 			bumpedK1 |= Kar(K1).lastAggressor == Kar(B1);
 			bumpedK2 |= Kar(K2).lastAggressor == Kar(B1);
 			return CamScript.roundOver;
-		}, 4000));
+		});
 		Assert.True(bumpedK1 && bumpedK2);
 		Assert.Equal((int)B1, CamScript.winnerId);
 	}
@@ -52,42 +28,42 @@ public class BotAndHazardTests
 	[Fact]
 	public void BotsGoForTheBallTheFlagOrTheBidderByMode()
 	{
-		var scene = Start(0, 4, new[] {K1, K2, B1, B2});
+		var scene = Game.Start(4, K1, K2, B1, B2);
 		Assert.Equal(-3, Target(scene, B1));
 		Assert.Equal(-3, Target(scene, B2));
-		Assert.True(RunUntil(scene, () => !CamScript.ballInstance.untouched, 1500));
+		Game.Until(scene, 1500, () => !CamScript.ballInstance.untouched);
 
-		scene = Start(0, 1, new[] {K1, B1, B2}, 3);
+		scene = Game.Start(1, () => CamScript.mutators[3] = true, K1, B1, B2);
 		Assert.Equal(-2, Target(scene, B1));
 		var flag = scene.cam.captureFlagInstance;
-		Assert.True(RunUntil(scene, () => flag.followTarget >= 12, 1500));
+		Game.Until(scene, 1500, () => flag.followTarget >= 12);
 		var carrier = (PlayerKey)flag.followTarget;
-		Assert.True(RunUntil(scene, () => Target(scene, carrier) == -1, 200));
+		Game.Until(scene, 200, () => Target(scene, carrier) == -1);
 		Assert.Equal(-2, Target(scene, carrier == B1 ? B2 : B1));
 
-		scene = Start(0, 4, new[] {K1, K2, B1, B2}, 3);
+		scene = Game.Start(4, () => CamScript.mutators[3] = true, K1, K2, B1, B2);
 		flag = scene.cam.captureFlagInstance;
-		Assert.True(RunUntil(scene, () => flag.followTarget >= 12, 1500));
+		Game.Until(scene, 1500, () => flag.followTarget >= 12);
 		carrier = (PlayerKey)flag.followTarget;
-		Assert.True(RunUntil(scene, () => Target(scene, carrier) == -4, 200));
-		Assert.True(RunUntil(scene, () => CamScript.chillScore + CamScript.heatScore > 0, 1500));
+		Game.Until(scene, 200, () => Target(scene, carrier) == -4);
+		Game.Until(scene, 1500, () => CamScript.chillScore + CamScript.heatScore > 0);
 		Assert.Equal(Kar(carrier).teamChill ? 1 : 0, CamScript.chillScore);
 
-		scene = Start(0, 3, new[] {K1, G1, B1});
+		scene = Game.Start(3, K1, G1, B1);
 		var pass = new Vector3(1105, Screen.height - 560, 0); // "pass": group (880, 200) + rect (25, 320, 400, 80)
-		Assert.True(RunUntil(scene, () => !scene.cam.givingAnte && scene.cam.gambleMenuOffsetFactor == 0, 300));
+		Game.Until(scene, 300, () => !scene.cam.givingAnte && scene.cam.gambleMenuOffsetFactor == 0);
 		scene.Click(pass);
 		scene.Click(pass);
 		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
 		scene.Frames(200);
 		Assert.Equal(CamScript.targetIndices[scene.cam.gambleTarget], Target(scene, B1));
-		Assert.True(RunUntil(scene, () => Kar((PlayerKey)Target(scene, B1)).lastAggressor == Kar(B1), 1500));
+		Game.Until(scene, 1500, () => Kar((PlayerKey)Target(scene, B1)).lastAggressor == Kar(B1));
 	}
 
 	[Fact]
 	public void BotTurnsBackFromTheRimByTheSafetyMap()
 	{
-		var scene = Start(0, 0, new[] {K1, B1});
+		var scene = Game.Start(0, K1, B1);
 		var bot = Kar(B1);
 		Kar(K1).transform.position = new Vector3(0, KarScene.KarHeight, -240);
 		bot.transform.position = new Vector3(0, KarScene.KarHeight, 210);
@@ -95,7 +71,7 @@ public class BotAndHazardTests
 		bot.rigidbody.velocity = new Vector3(0, 0, 60);
 		bot.wheelSpeed = 60;
 		float reach = 0;
-		RunUntil(scene, () => { reach = Mathf.Max(reach, Radius(bot)); return false; }, 1000);
+		for (int f = 0; f < 1000; f++) { reach = Mathf.Max(reach, Radius(bot)); scene.Frame(); }
 		Assert.True(bot.gameObject.activeSelf);
 		Assert.InRange(reach, 0.75f * KarScene.LevelRadius, 0.9f * KarScene.LevelRadius);
 		Assert.Equal(-1, Target(scene, B1));
@@ -104,28 +80,30 @@ public class BotAndHazardTests
 	[Fact]
 	public void HotBotDrivesOffTheRedRimThenChasesAgain()
 	{
-		var scene = Start(0, 0, new[] {K1, B1});
+		var scene = Game.Start(0, K1, B1);
 		var bot = Kar(B1);
 		bot.transform.position = new Vector3(265, KarScene.KarHeight, 0);
 		bot.transform.rotation = Quaternion.identity;
 		bot.heatFactor = 0.5f;
 		scene.Frame();
-		Assert.True(RunUntil(scene, () => bot.heatFactor <= 0, 500));
+		Game.Until(scene, 500, () => bot.heatFactor <= 0);
 		Assert.True(bot.gameObject.activeSelf);
-		Assert.True(RunUntil(scene, () => Kar(K1).lastAggressor == bot, 1500));
+		Game.Until(scene, 1500, () => Kar(K1).lastAggressor == bot);
 	}
 
 	[Fact]
 	public void PickTargetSkipsMarkedKarsKarsAtTheRimAndTeammates()
 	{
-		var scene = Play(0, 1, new[] {K1, K2, K3, K4, B1});
+		var scene = Game.Choose(1, K1, K2, K3, K4, B1);
+		scene.Play();
 		Kar(K1).selected = Kar(K2).selected = Kar(K3).selected = true;
 		scene.Frames(200);
 		Assert.Equal((int)K4, Target(scene, B1));
 		Kar(K4).transform.position = new Vector3(0, KarScene.KarHeight, -240);
-		Assert.True(RunUntil(scene, () => Target(scene, B1) == (int)K3, 300));
+		Game.Until(scene, 300, () => Target(scene, B1) == (int)K3);
 
-		scene = Play(0, 1, new[] {K1, K2, B1});
+		scene = Game.Choose(1, K1, K2, B1);
+		scene.Play();
 		CamScript.teamEnabled = true;
 		Kar(K2).selected = true;
 		scene.Frames(200);
@@ -135,7 +113,9 @@ public class BotAndHazardTests
 	[Fact]
 	public void LevelSixSpinsUpAfterTheCountdownAndCarriesTheKarsOnIt()
 	{
-		var scene = Play(6, 0, new[] {K1, K2});
+		var scene = Game.Choose(0, K1, K2);
+		CamScript.currentLevelIndex = 6;
+		scene.Play();
 		var kar = Kar(K1);
 		var spawn = kar.transform.position;
 		scene.Frames(150);
@@ -148,7 +128,7 @@ public class BotAndHazardTests
 		Assert.InRange(Vector3.Dot(v.normalized, kar.transform.position.normalized), -0.3f, 0.3f);
 		Assert.Equal(-CamScript.levelSpinVel.y, kar.rigidbody.angularVelocity.y, 2);
 
-		scene = Start(5, 0, new[] {K1, K2});
+		scene = Game.Start(0, () => CamScript.currentLevelIndex = 5, K1, K2);
 		scene.Frames(200);
 		Assert.False(CamScript.levelSpins);
 		Assert.Equal(Vector3.zero, Kar(K1).rigidbody.velocity);
@@ -157,7 +137,9 @@ public class BotAndHazardTests
 	[Fact]
 	public void OvergrowthOnLevelSevenHeatsTheMiddleAfterTheCountdownAndRestartsEachRound()
 	{
-		var scene = Play(7, 0, new[] {K1, K2});
+		var scene = Game.Choose(0, K1, K2);
+		CamScript.currentLevelIndex = 7;
+		scene.Play();
 		scene.cam.roundsChoice = 1;
 		scene.Frames(150);
 		Assert.Equal(0, CamScript.overGrowthRadius);
@@ -166,10 +148,10 @@ public class BotAndHazardTests
 		Kar(K1).transform.position = new Vector3(0, KarScene.KarHeight, 0);
 		Assert.Equal(1, scene.cam.getBoundaryColour(Kar(K1).transform.position).r);
 		int round = CamScript.roundNum;
-		Assert.True(RunUntil(scene, () => CamScript.roundOver, 500));
+		Game.Until(scene, 500, () => CamScript.roundOver);
 		Assert.Equal((int)K2, CamScript.winnerId);
 		Assert.True(Kar(K2).heatFactor < 0);
-		Assert.True(RunUntil(scene, () => CamScript.roundNum > round, 300));
+		Game.Until(scene, 300, () => CamScript.roundNum > round);
 		scene.Frames(100);
 		Assert.Equal(0, CamScript.overGrowthRadius);
 	}
@@ -177,7 +159,8 @@ public class BotAndHazardTests
 	[Fact]
 	public void SandStormHasAColliderPerPlayingKarAndTheBallAndShrinksWhilePlaying()
 	{
-		var scene = Play(0, 0, new[] {K1, G1});
+		var scene = Game.Choose(0, K1, G1);
+		scene.Play();
 		scene.cam.roundsChoice = 1;
 		var sand = scene.cam.thisLevel.GetComponent<SandStormScript>();
 		Assert.Equal(new[] {0, 4, 0}, sand.targetIndices[..3]);
@@ -188,7 +171,7 @@ public class BotAndHazardTests
 		Assert.InRange(sand.scaleFactor, 0.5f, 0.7f);
 		Kar(K1).transform.position = new Vector3(0, -10, 0);
 		int round = CamScript.roundNum;
-		Assert.True(RunUntil(scene, () => CamScript.roundNum > round, 600));
+		Game.Until(scene, 600, () => CamScript.roundNum > round);
 		scene.Frames(2);
 		Assert.InRange(sand.scaleFactor, 1, 1.05f);
 	}

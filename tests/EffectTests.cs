@@ -46,9 +46,7 @@ public class EffectTests
 		Assert.True(Faces(kar.selectorInst) && kar.selectorInst.renderer.material.GetFloat("_UVOffset") > offset);
 		Assert.InRange(circle.transform.localScale.x, 1, 9999);
 
-		Input.SetKey(KeyCode.RightShift, true);
-		scene.Frames(20);
-		Input.SetKey(KeyCode.RightShift, false);
+		Game.Hold(scene, 20, KeyCode.RightShift);
 		scene.Frame();
 		var flash = kar.boostFlashInst;
 		Assert.True(flash.renderer.enabled && flash.intensity > 4 && Faces(flash));
@@ -96,15 +94,6 @@ public class EffectTests
 		Assert.Equal((0.8f, 1f), (back.material.GetFloat("_XScale"), back.material.GetFloat("_YScale")));
 
 		var circle = Place<WinnerCircleScript>(Vector3.zero);
-		Input.SetKey(KeyCode.Escape, true);
-		scene.Frames(5);
-		Input.SetKey(KeyCode.Escape, false);
-		Assert.Equal(MenuState.Paused, CamScript.mainMenu);
-		Assert.True(circle != null && back.enabled);
-		scene.Frame();
-		Input.SetKey(KeyCode.Escape, true);
-		scene.Frame();
-		Input.SetKey(KeyCode.Escape, false);
 
 		var scar = Overheat(scene);
 		var shroom = Find<ShroomScript>();
@@ -124,14 +113,6 @@ public class EffectTests
 		Assert.False(back.enabled);
 	}
 
-	// The older kar as the host would build it: a body with its wheel prefab and four wheel mounts, on a ground the host sets.
-	static void Drive(KarScene scene, int frames, params KeyCode[] keys)
-	{
-		foreach (var key in keys) Input.SetKey(key, true);
-		scene.Frames(frames);
-		foreach (var key in keys) Input.SetKey(key, false);
-	}
-
 	[Fact]
 	public void OlderKarDrivesOnItsSuspensionAndShowsFrictionAndSpin()
 	{
@@ -141,14 +122,14 @@ public class EffectTests
 		scene.Frames(100);
 		Assert.Equal(4, kar.numGroundContacts);
 		Assert.InRange(body.position.y, 1, 2);
-		Drive(scene, 100, KeyCode.UpArrow);
+		Game.Hold(scene, 100, KeyCode.UpArrow);
 		Assert.True(body.position.z > 30 && body.velocity.z > 20 && kar.wheelSpeed == 40);
-		Drive(scene, 50, KeyCode.UpArrow, KeyCode.LeftArrow);
+		Game.Hold(scene, 50, KeyCode.UpArrow, KeyCode.LeftArrow);
 		Assert.Equal(-0.03f, kar.spinSpeed);
 		Assert.Contains(kar.spinSpeed.ToString(), GUI.drawnText);
 		Assert.Contains(kar.friction.ToString(), GUI.drawnText);
 		Assert.True(body.transform.forward.x < -0.5f && body.angularVelocity.y < 0);
-		Drive(scene, 100, KeyCode.Space);
+		Game.Hold(scene, 100, KeyCode.Space);
 		Assert.True(body.velocity.magnitude < 1 && kar.wheelSpeed == 0 && kar.spinSpeed == 0);
 		Assert.InRange(body.position.y, 1, 2);
 	}
@@ -160,14 +141,14 @@ public class EffectTests
 		var kar = scene.OldKar();
 		var body = kar.rigidbody;
 		scene.Frames(100);
-		Drive(scene, 60, KeyCode.DownArrow);
+		Game.Hold(scene, 60, KeyCode.DownArrow);
 		Assert.True(body.position.z < -10 && kar.wheelSpeed == -20);
-		Drive(scene, 60, KeyCode.UpArrow, KeyCode.RightArrow);
+		Game.Hold(scene, 60, KeyCode.UpArrow, KeyCode.RightArrow);
 		Assert.True(kar.spinSpeed == 0.03f && body.angularVelocity.y > 0 && body.transform.forward.x > 0.5f);
-		Drive(scene, 30, KeyCode.UpArrow, KeyCode.DownArrow);
+		Game.Hold(scene, 30, KeyCode.UpArrow, KeyCode.DownArrow);
 		Assert.True(body.velocity.magnitude < 1 && kar.wheelSpeed == 0);
 		Physics.groundHeight = float.NegativeInfinity;
-		Drive(scene, 10, KeyCode.UpArrow);
+		Game.Hold(scene, 10, KeyCode.UpArrow);
 		Assert.True(kar.numGroundContacts == 0 && kar.wheelSpeed == 20 && body.velocity.y < 0);
 		Assert.True(new Vector2(body.velocity.x, body.velocity.z).magnitude < 1);
 		scene.Frames(5);

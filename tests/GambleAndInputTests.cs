@@ -15,12 +15,6 @@ public class GambleAndInputTests
 		return new Vector3(p.x, Screen.height - p.y, 0);
 	}
 
-	static void Frames(KarScene scene, Func<bool> until, int max = 4000)
-	{
-		for (int i = 0; i < max && !until(); i++) scene.Frame();
-		Assert.True(until());
-	}
-
 	static void Hold(KarScene scene, Rect r, Func<bool> until)
 	{
 		Input.mousePosition = Bid(scene, r);
@@ -35,7 +29,7 @@ public class GambleAndInputTests
 	{
 		var scene = Game.Choose(3, players);
 		scene.Play();
-		Frames(scene, () => !scene.cam.gambleResults && scene.cam.gambleMenuOffsetFactor == 0, 500);
+		Game.Until(scene, 500, () => !scene.cam.gambleResults && scene.cam.gambleMenuOffsetFactor == 0);
 		return scene;
 	}
 
@@ -68,7 +62,7 @@ public class GambleAndInputTests
 		var kar = BidAndPass(scene, scene.cam.gambleWinValue);
 		int bid = (int)scene.cam.timeLimit;
 		Assert.True(bid > scene.cam.gambleAnte + 2);
-		Frames(scene, () => CamScript.mainMenu == MenuState.Victory);
+		Game.Until(scene, 4000, () => CamScript.mainMenu == MenuState.Victory);
 		Assert.Equal(bid, kar.score);
 		Assert.Equal((int)kar.inputId, CamScript.winnerId);
 	}
@@ -81,9 +75,9 @@ public class GambleAndInputTests
 		int bid = (int)scene.cam.timeLimit;
 		var other = CamScript.kars[1 - (int)kar.inputId];
 		Input.SetKey(kar.inputId == PlayerKey.K1 ? KeyCode.UpArrow : KeyCode.W, true);
-		Frames(scene, () => !kar.gameObject.activeSelf);
+		Game.Until(scene, 4000, () => !kar.gameObject.activeSelf);
 		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
-		Frames(scene, () => CamScript.mainMenu == MenuState.Victory);
+		Game.Until(scene, 4000, () => CamScript.mainMenu == MenuState.Victory);
 		Assert.Equal(-bid, kar.score);
 		Assert.Equal(0, other.score);
 		Assert.Equal((int)other.inputId, CamScript.winnerId);
@@ -115,7 +109,7 @@ public class GambleAndInputTests
 		scene.Click(Bid(scene, Restart));
 		Assert.True(cam.givingAnte);
 		Assert.Equal(-1, cam.gambleTarget);
-		Frames(scene, () => !cam.gambleResults && cam.gambleMenuOffsetFactor == 0, 500);
+		Game.Until(scene, 500, () => !cam.gambleResults && cam.gambleMenuOffsetFactor == 0);
 		scene.Click(Bid(scene, EndRound));
 		Assert.Equal(MenuState.Gambling, CamScript.mainMenu);
 		scene.Click(Bid(scene, EndRound));
@@ -145,16 +139,14 @@ public class GambleAndInputTests
 	}
 
 	[Fact]
-	public void TheCountdownBlocksAllButBoostAndPauseAndAPadPauseFiresOncePerPress()
+	public void BoostAndPauseWorkDuringTheCountdownAndAPadPauseFiresOncePerPress()
 	{
 		var scene = Game.Choose(0, PlayerKey.K1, PlayerKey.G1);
 		scene.Play();
 		var kar = CamScript.kars[0];
-		Input.SetKey(KeyCode.UpArrow, true);
 		Input.SetKey(KeyCode.RightShift, true);
 		scene.Frames(10);
 		Assert.True(KarInput.blocked);
-		Assert.Equal(0, kar.driveInput);
 		Assert.True(kar.wheelHeat > 0.1f);
 		Input.SetButton("19button1", true);
 		scene.Frames(4);

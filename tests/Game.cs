@@ -57,4 +57,23 @@ public static class Game
 		scene.Frames(200);
 		return scene;
 	}
+
+	// Keys held for the frames, then released.
+	public static void Hold(KarScene scene, int frames, params KeyCode[] keys)
+	{
+		foreach (var key in keys) Input.SetKey(key, true);
+		scene.Frames(frames);
+		foreach (var key in keys) Input.SetKey(key, false);
+	}
+
+	// Frames until the condition holds (at most limit), doing the player's part before each.
+	public static void Until(KarScene scene, int limit, System.Func<bool> done, System.Action player = null)
+	{
+		for (int i = 0; i < limit && !done(); i++)
+		{
+			player?.Invoke();
+			scene.Frame();
+		}
+		Assert.True(done());
+	}
 }

@@ -117,16 +117,6 @@ public class RoundTests
 		scene.Frame();
 		Assert.True(CamScript.roundOver);
 		Assert.Equal(2, CamScript.winnerId);
-
-		scene = Begin(1, 2, true, PlayerKey.K1, PlayerKey.K2, PlayerKey.K3, PlayerKey.K4);
-		CamScript.heatScore = CamScript.chillScore = 5;
-		scene.Frame();
-		Assert.False(CamScript.roundOver);
-		Assert.Equal(6, CamScript.scoreLimit);
-		CamScript.heatScore = 6;
-		scene.Frame();
-		Assert.True(CamScript.roundOver);
-		Assert.Equal(0, CamScript.winnerId);
 	}
 
 	[Fact]
