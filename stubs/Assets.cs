@@ -3,15 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
         readonly Color[] px;
+        readonly int width, height;
 
         public Texture2D(int width, int height)
         {
@@ -96,7 +93,7 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        public bool enabled = true, emit = true;
+        public bool enabled = true;
         public float maxEmission, minEmission;
         public Vector3 worldVelocity;
         public void ClearParticles() { }

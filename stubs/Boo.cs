@@ -41,7 +41,5 @@ namespace UnityScript.Lang
     public static class UnityBuiltins
     {
         public static int parseInt(int i) => i;
-        public static int parseInt(float f) => (int)f;
-        public static int parseInt(string s) => int.Parse(s);
     }
 }

@@ -72,13 +72,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static event Action<string> Logged;
-        public static void Log(object message)
-        {
-            string s = message == null ? "Null" : message.ToString();
-            Console.Out.WriteLine(s);
-            Logged?.Invoke(s);
-        }
+        public static void Log(object message) => Console.Out.WriteLine(message == null ? "Null" : message.ToString());
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
@@ -86,9 +80,8 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1440;
         public static int height { get; set; } = 900;
-        public static bool fullScreen { get; set; }
         public static Resolution currentResolution { get; set; } = new Resolution { width = 1440, height = 900 };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     public static class QualitySettings
@@ -111,10 +104,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float pitch = 1f, volume = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
+        public void Pause() { }
         public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         static bool Dead(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !Dead(o);
         public override string ToString() => name + " (" + GetType().Name + ")";
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Host.Clone(original, position, rotation);
         public static void Destroy(Object obj) => Host.Destroy(obj);
@@ -26,17 +25,14 @@ namespace UnityEngine
         internal GameObject go;
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
-        public override string name { get => go?.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.CompareTag(t);
         public Component GetComponent(Type t) => go.GetComponent(t);
         public T GetComponent<T>() => go.GetComponent<T>();
         public Renderer renderer => go.renderer;
-        public Rigidbody rigidbody => go.rigidbody;
-        public Collider collider => go.collider;
-        public AudioSource audio => go.audio;
-        public Camera camera => go.camera;
-        public ParticleSystem particleSystem => go.particleSystem;
+        public Rigidbody rigidbody => GetComponent<Rigidbody>();
+        public Collider collider => GetComponent<Collider>();
+        public AudioSource audio => GetComponent<AudioSource>();
+        public Camera camera => GetComponent<Camera>();
+        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
         internal virtual void OnCloned() { }
     }
 
@@ -92,11 +88,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public void SendMessage(string methodName, object value = null) => Host.Send(this, methodName, value);
         public Renderer renderer => GetComponent<Renderer>();
-        public Rigidbody rigidbody => GetComponent<Rigidbody>();
-        public Collider collider => GetComponent<Collider>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public Camera camera => GetComponent<Camera>();
-        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
     }
 
     public class Transform : Component
@@ -185,12 +176,11 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; set; }
         public Rigidbody rigidbody { get; set; }
-        public Collider collider { get; set; }
         public Vector3 relativeVelocity { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
         public Collision(GameObject other, Vector3 relativeVelocity, params ContactPoint[] contacts)
         {
-            gameObject = other; rigidbody = other.rigidbody; collider = other.collider;
+            gameObject = other; rigidbody = other.GetComponent<Rigidbody>();
             this.relativeVelocity = relativeVelocity; this.contacts = contacts;
         }
     }
