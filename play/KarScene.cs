@@ -299,6 +299,14 @@ public class KarScene
 		for (int i = 0; i < count; i++) Frame();
 	}
 
+	// Keys held for the frames, then released.
+	public void Hold(int frames, params KeyCode[] keys)
+	{
+		foreach (var key in keys) Input.SetKey(key, true);
+		Frames(frames);
+		foreach (var key in keys) Input.SetKey(key, false);
+	}
+
 	// Where a rect drawn under the top bar's GUI matrix is on the screen, in Input.mousePosition's terms.
 	public Vector3 ScreenPoint(Rect guiRect)
 	{

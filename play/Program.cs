@@ -69,9 +69,7 @@ public static class Program
 		var kar = scene.OldKar();
 		foreach (var (keys, what) in new[] {(new KeyCode[0], "rests"), (new[] {KeyCode.UpArrow}, "up"), (new[] {KeyCode.UpArrow, KeyCode.LeftArrow}, "up and left"), (new[] {KeyCode.Space}, "space"), (new[] {KeyCode.DownArrow}, "down")})
 		{
-			foreach (var key in keys) Input.SetKey(key, true);
-			scene.Frames(50);
-			foreach (var key in keys) Input.SetKey(key, false);
+			scene.Hold(50, keys);
 			Console.WriteLine("old kar, " + what + ": position " + kar.transform.position + ", speed " + kar.rigidbody.velocity.magnitude.ToString("0.0") + ", wheels on the ground " + kar.numGroundContacts + ", screen shows: " + string.Join(" | ", GUI.drawnText));
 		}
 	}

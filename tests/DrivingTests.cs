@@ -49,23 +49,23 @@ public class DrivingTests
 		var scene = Game.Start(1, PlayerKey.K1, PlayerKey.K2);
 		var kar = CamScript.kars[0];
 		Vector3 start = kar.transform.position, ahead = kar.transform.forward;
-		Game.Hold(scene, 50, KeyCode.UpArrow);
+		scene.Hold(50, KeyCode.UpArrow);
 		Assert.True(Vector3.Dot(kar.transform.position - start, ahead) > 20);
 		float top = Along(kar, ahead);
 		Assert.True(top > 40);
-		Game.Hold(scene, 10, KeyCode.DownArrow);
+		scene.Hold(10, KeyCode.DownArrow);
 		Assert.InRange(Along(kar, ahead), 1, top - 10);
-		Game.Hold(scene, 40, KeyCode.DownArrow);
+		scene.Hold(40, KeyCode.DownArrow);
 		Assert.True(Along(kar, ahead) < -20);
-		Game.Hold(scene, 30, KeyCode.Space);
+		scene.Hold(30, KeyCode.Space);
 		Assert.Equal(0, kar.wheelSpeed);
 		Assert.True(kar.rigidbody.velocity.magnitude < 5);
 
 		ahead = kar.transform.forward;
-		Game.Hold(scene, 40, KeyCode.UpArrow, KeyCode.LeftArrow);
+		scene.Hold(40, KeyCode.UpArrow, KeyCode.LeftArrow);
 		Assert.True(Turned(ahead, kar) < -0.2f);
 		ahead = kar.transform.forward;
-		Game.Hold(scene, 40, KeyCode.UpArrow, KeyCode.RightArrow);
+		scene.Hold(40, KeyCode.UpArrow, KeyCode.RightArrow);
 		Assert.True(Turned(ahead, kar) > 0.2f);
 
 		Input.SetKey(KeyCode.RightShift, true);
@@ -110,11 +110,11 @@ public class DrivingTests
 		CamScript.mutators[1] = true;
 		Game.Play(scene);
 		var kar = CamScript.kars[0];
-		Game.Hold(scene, 1, KeyCode.RightShift);
+		scene.Hold(1, KeyCode.RightShift);
 		scene.Frame();
 		Assert.InRange(Time.timeScale, 0.1f, 0.2f);
 		float speed = kar.rigidbody.velocity.magnitude;
-		Game.Hold(scene, 20, KeyCode.RightShift);
+		scene.Hold(20, KeyCode.RightShift);
 		scene.Frames(20);
 		Assert.InRange(kar.boostPower, 41, 59);
 		Assert.True(kar.rigidbody.velocity.magnitude <= speed);

@@ -46,7 +46,7 @@ public class EffectTests
 		Assert.True(Faces(kar.selectorInst) && kar.selectorInst.renderer.material.GetFloat("_UVOffset") > offset);
 		Assert.InRange(circle.transform.localScale.x, 1, 9999);
 
-		Game.Hold(scene, 20, KeyCode.RightShift);
+		scene.Hold(20, KeyCode.RightShift);
 		scene.Frame();
 		var flash = kar.boostFlashInst;
 		Assert.True(flash.renderer.enabled && flash.intensity > 4 && Faces(flash));
@@ -122,14 +122,14 @@ public class EffectTests
 		scene.Frames(100);
 		Assert.Equal(4, kar.numGroundContacts);
 		Assert.InRange(body.position.y, 1, 2);
-		Game.Hold(scene, 100, KeyCode.UpArrow);
+		scene.Hold(100, KeyCode.UpArrow);
 		Assert.True(body.position.z > 30 && body.velocity.z > 20 && kar.wheelSpeed == 40);
-		Game.Hold(scene, 50, KeyCode.UpArrow, KeyCode.LeftArrow);
+		scene.Hold(50, KeyCode.UpArrow, KeyCode.LeftArrow);
 		Assert.Equal(-0.03f, kar.spinSpeed);
 		Assert.Contains(kar.spinSpeed.ToString(), GUI.drawnText);
 		Assert.Contains(kar.friction.ToString(), GUI.drawnText);
 		Assert.True(body.transform.forward.x < -0.5f && body.angularVelocity.y < 0);
-		Game.Hold(scene, 100, KeyCode.Space);
+		scene.Hold(100, KeyCode.Space);
 		Assert.True(body.velocity.magnitude < 1 && kar.wheelSpeed == 0 && kar.spinSpeed == 0);
 		Assert.InRange(body.position.y, 1, 2);
 	}
@@ -141,14 +141,14 @@ public class EffectTests
 		var kar = scene.OldKar();
 		var body = kar.rigidbody;
 		scene.Frames(100);
-		Game.Hold(scene, 60, KeyCode.DownArrow);
+		scene.Hold(60, KeyCode.DownArrow);
 		Assert.True(body.position.z < -10 && kar.wheelSpeed == -20);
-		Game.Hold(scene, 60, KeyCode.UpArrow, KeyCode.RightArrow);
+		scene.Hold(60, KeyCode.UpArrow, KeyCode.RightArrow);
 		Assert.True(kar.spinSpeed == 0.03f && body.angularVelocity.y > 0 && body.transform.forward.x > 0.5f);
-		Game.Hold(scene, 30, KeyCode.UpArrow, KeyCode.DownArrow);
+		scene.Hold(30, KeyCode.UpArrow, KeyCode.DownArrow);
 		Assert.True(body.velocity.magnitude < 1 && kar.wheelSpeed == 0);
 		Physics.groundHeight = float.NegativeInfinity;
-		Game.Hold(scene, 10, KeyCode.UpArrow);
+		scene.Hold(10, KeyCode.UpArrow);
 		Assert.True(kar.numGroundContacts == 0 && kar.wheelSpeed == 20 && body.velocity.y < 0);
 		Assert.True(new Vector2(body.velocity.x, body.velocity.z).magnitude < 1);
 		scene.Frames(5);

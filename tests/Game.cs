@@ -58,14 +58,6 @@ public static class Game
 		return scene;
 	}
 
-	// Keys held for the frames, then released.
-	public static void Hold(KarScene scene, int frames, params KeyCode[] keys)
-	{
-		foreach (var key in keys) Input.SetKey(key, true);
-		scene.Frames(frames);
-		foreach (var key in keys) Input.SetKey(key, false);
-	}
-
 	// Frames until the condition holds (at most limit), doing the player's part before each.
 	public static void Until(KarScene scene, int limit, System.Func<bool> done, System.Action player = null)
 	{
