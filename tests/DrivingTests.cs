@@ -4,14 +4,6 @@ using Xunit;
 
 public class DrivingTests
 {
-	// Holds a key until the kar is gone (exploded) or the frames run out.
-	static void HoldUntilGone(KarScene scene, KarScript kar, KeyCode key, int frames)
-	{
-		Input.SetKey(key, true);
-		for (int i = 0; i < frames && kar.gameObject.activeSelf; i++) scene.Frame();
-		Input.SetKey(key, false);
-	}
-
 	// K2 drives (W) across the level into K1, who stands at its spawn facing it (or drives too), until they touch.
 	static void Bump(KarScene scene, params KeyCode[] keys)
 	{
@@ -24,7 +16,7 @@ public class DrivingTests
 	// K1 reverses off the level and explodes; the delayed ding is then given its time.
 	static void FallOff(KarScene scene)
 	{
-		HoldUntilGone(scene, CamScript.kars[0], KeyCode.DownArrow, 400);
+		Game.HoldUntilGone(scene, CamScript.kars[0], KeyCode.DownArrow, 400);
 		Assert.False(CamScript.kars[0].gameObject.activeSelf);
 		scene.Frames(30);
 	}
@@ -122,7 +114,7 @@ public class DrivingTests
 		scene.Frames(100);
 		Assert.Equal(1, Time.timeScale);
 
-		HoldUntilGone(scene, kar, KeyCode.RightShift, 600);
+		Game.HoldUntilGone(scene, kar, KeyCode.RightShift, 600);
 		Assert.False(kar.gameObject.activeSelf);
 	}
 

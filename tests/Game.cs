@@ -58,6 +58,14 @@ public static class Game
 		return scene;
 	}
 
+	// Holds a key until the kar is gone (exploded) or the frames run out.
+	public static void HoldUntilGone(KarScene scene, KarScript kar, KeyCode key, int frames)
+	{
+		Input.SetKey(key, true);
+		for (int i = 0; i < frames && kar.gameObject.activeSelf; i++) scene.Frame();
+		Input.SetKey(key, false);
+	}
+
 	// Frames until the condition holds (at most limit), doing the player's part before each.
 	public static void Until(KarScene scene, int limit, System.Func<bool> done, System.Action player = null)
 	{

@@ -24,9 +24,7 @@ public class RoundTests
 	public void ShowdownLastKarStandingWins()
 	{
 		var scene = Game.Start(0, PlayerKey.K1, PlayerKey.K2, PlayerKey.K3);
-		Input.SetKey(KeyCode.UpArrow, true);
-		for (int f = 0; f < 600 && Kar(0).gameObject.activeSelf; f++) scene.Frame();
-		Input.SetKey(KeyCode.UpArrow, false);
+		Game.HoldUntilGone(scene, Kar(0), KeyCode.UpArrow, 600);
 		scene.Frames(10);
 		Assert.False(Kar(0).gameObject.activeSelf);
 		Assert.Equal(0, Kar(0).lives);
