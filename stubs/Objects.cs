@@ -27,7 +27,7 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public Component GetComponent(Type t) => go.GetComponent(t);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Renderer renderer => go.renderer;
+        public Renderer renderer => GetComponent<Renderer>();
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
         public Collider collider => GetComponent<Collider>();
         public AudioSource audio => GetComponent<AudioSource>();
