@@ -65,6 +65,7 @@ public class GambleAndInputTests
 		Game.Until(scene, 4000, () => CamScript.mainMenu == MenuState.Victory);
 		Assert.Equal(bid, kar.score);
 		Assert.Equal((int)kar.inputId, CamScript.winnerId);
+		Assert.Equal(1, kar.roundsWon);
 	}
 
 	[Fact]

@@ -338,7 +338,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour {
 				}
 			}
 		}
-		if ((winnerId >= 0))
+		if (((winnerId >= 0) && ((gameMode != 3) || teamEnabled)))
 		{
 			if (!teamEnabled)
 			{

@@ -278,7 +278,7 @@ public partial class CamScript : MonoBehaviour
 					CamScript.winnerId = -1;
 			}
 		}
-		if (CamScript.winnerId >= 0)
+		if (CamScript.winnerId >= 0 && (gameMode != 3 || CamScript.teamEnabled))
 			if (!CamScript.teamEnabled)
 				CamScript.kars[CamScript.winnerId].roundsWon += 1;
 			else if (CamScript.winnerId == 1)
