@@ -33,8 +33,8 @@ public class GambleAndInputTests
 		return scene;
 	}
 
-	// The bidder raises the bid to at least `bid` by holding +, places it, and the other human passes.
-	static KarScript BidAndPass(KarScene scene, int bid)
+	// The bidder raises the bid to at least `bid` by holding +, places it, and the other humans pass.
+	static KarScript BidAndPass(KarScene scene, int bid, int passers = 1)
 	{
 		var cam = scene.cam;
 		int bidder = cam.gambleBetter;
@@ -45,8 +45,11 @@ public class GambleAndInputTests
 		scene.Click(Bid(scene, PlaceBid));
 		Assert.Equal(bidder, cam.gambleTarget);
 		Assert.Equal(value, cam.targetValue);
-		scene.Click(Bid(scene, Pass));
-		scene.Click(Bid(scene, Pass));
+		for (int i = 0; i < passers; i++)
+		{
+			scene.Click(Bid(scene, Pass));
+			scene.Click(Bid(scene, Pass));
+		}
 		Assert.Equal(MenuState.Playing, CamScript.mainMenu);
 		Assert.Equal(value, cam.timeLimit);
 		return CamScript.kars[CamScript.targetIndices[bidder]];
@@ -82,6 +85,18 @@ public class GambleAndInputTests
 		Assert.Equal(-bid, kar.score);
 		Assert.Equal(0, other.score);
 		Assert.Equal((int)other.inputId, CamScript.winnerId);
+	}
+
+	[Fact]
+	public void ABidLostToTheLossValueWithHumansLeftGivesANewAnteWithTheBidPanelHidden()
+	{
+		var scene = Gamble(PlayerKey.K1, PlayerKey.K2, PlayerKey.K3);
+		var kar = BidAndPass(scene, -scene.cam.gambleLossValue, 2);
+		Game.HoldUntilGone(scene, kar, new[] {KeyCode.UpArrow, KeyCode.W, KeyCode.I}[(int)kar.inputId], 4000);
+		Game.Until(scene, 4000, () => scene.cam.givingAnte);
+		Assert.True(scene.cam.gambleResults);
+		Assert.DoesNotContain("place bid", GUI.drawnText);
+		Assert.True(kar.score <= scene.cam.gambleLossValue);
 	}
 
 	[Fact]

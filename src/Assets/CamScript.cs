@@ -200,8 +200,8 @@ public partial class CamScript : MonoBehaviour
 		yield return new WaitForSeconds((float)0.5);
 		if ((CamScript.kars[CamScript.targetIndices[gambleTarget]] as KarScript).score <= gambleLossValue)
 		{
-			StartCoroutine(giveRandomAnte());
 			gambleResults = false;
+			StartCoroutine(giveRandomAnte());
 			yield break;
 		}
 		if (CamScript.roundOver)
