@@ -92,7 +92,7 @@ public class GambleAndInputTests
 	{
 		var scene = Gamble(PlayerKey.K1, PlayerKey.K2, PlayerKey.K3);
 		var kar = BidAndPass(scene, -scene.cam.gambleLossValue, 2);
-		Game.HoldUntilGone(scene, kar, new[] {KeyCode.UpArrow, KeyCode.W, KeyCode.I}[(int)kar.inputId], 4000);
+		Game.HoldUntilGone(scene, kar, (KeyCode)KarInput.configuredKeys[(int)kar.inputId, (int)KarKey.Up], 4000);
 		Game.Until(scene, 4000, () => scene.cam.givingAnte);
 		Assert.True(scene.cam.gambleResults);
 		Assert.DoesNotContain("place bid", GUI.drawnText);
