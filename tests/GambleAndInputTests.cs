@@ -24,7 +24,7 @@ public class GambleAndInputTests
 		scene.Frame();
 	}
 
-	// Two human kars, the ante given and the bid panel in place.
+	// Two or more human kars, the ante given and the bid panel in place.
 	static KarScene Gamble(params PlayerKey[] players)
 	{
 		var scene = Game.Choose(3, players);
