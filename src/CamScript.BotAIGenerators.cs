@@ -1,40 +1,34 @@
 public partial class CamScript : UnityEngine.MonoBehaviour
 {
-    internal sealed partial class ae : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
+    internal sealed class BotAIGenerator : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
     {
-        internal PlayerKey cw;
+        internal PlayerKey myId;
         
         internal CamScript self;
         
-        public ae(PlayerKey cw, CamScript self_)
+        public BotAIGenerator(PlayerKey myId, CamScript self_)
         {
-            this.cw = cw;
+            this.myId = myId;
             this.self = self_;
         }
         
         public override System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> GetEnumerator()
         {
-            return new CamScript.ae.af(cw, self);
+            return new CamScript.BotAIGenerator.Enumerator(myId, self);
         }
         
-        internal sealed partial class af : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
         {
-            internal PlayerKey cw;
+            internal PlayerKey myId;
             
-            internal CamScript cx;
+            internal CamScript self;
             
-            internal int cs;
+            internal int adjustedId;
             
-            internal int ct;
-            
-            internal int cu;
-            
-            internal int cv;
-            
-            public af(PlayerKey cw, CamScript self_)
+            public Enumerator(PlayerKey myId, CamScript self_)
             {
-                this.cw = cw;
-                this.cx = self_;
+                this.myId = myId;
+                this.self = self_;
             }
             
             private System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> steps;
@@ -55,70 +49,69 @@ public partial class CamScript : UnityEngine.MonoBehaviour
             
             private System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> Steps()
             {
-                cs = (int)cw-12;
-                cx.BotStates[cs].myId = (int)cw;
-                cx.BotStates[cs].targetId = -1;
+                adjustedId = (int)myId-12;
+                self.BotStates[adjustedId].myId = (int)myId;
+                self.BotStates[adjustedId].targetId = -1;
                 yield return null;
                 while (true)
                 {
-                    if ((CamScript.roundNum != cx.BotStates[cs].roundNum))
+                    if ((CamScript.roundNum != self.BotStates[adjustedId].roundNum))
                     {
-                        cx.i = 0;
-                        for (; (cx.i < 11); cx.i = (cx.i + 1)) 
+                        self.i = 0;
+                        for (; (self.i < 11); self.i = (self.i + 1)) 
                         {
-                            KarInput.botInputs[cs, cx.i] = 0;
+                            KarInput.botInputs[adjustedId, self.i] = 0;
                         }
-                        cx.BotStates[cs].targetId = -1;
-                        cx.BotStates[cs].roundNum = CamScript.roundNum;
-                        cx.BotStates[cs].targetBoostCharge = -1f;
+                        self.BotStates[adjustedId].targetId = -1;
+                        self.BotStates[adjustedId].roundNum = CamScript.roundNum;
+                        self.BotStates[adjustedId].targetBoostCharge = -1f;
                     }
-                    else if ((CamScript.startupCountdown > 0) && !(cx.trainingMode))
+                    else if ((CamScript.startupCountdown > 0) && !(self.trainingMode))
                     {
-                        if (!((cx.BotStates[cs].targetBoostCharge >= 0)))
+                        if (!((self.BotStates[adjustedId].targetBoostCharge >= 0)))
                         {
-                            cx.BotStates[cs].targetBoostCharge = UnityEngine.Mathf.Max(0f, UnityEngine.Mathf.Pow(UnityEngine.Random.Range(0f, 0.8f), 2f)-0.05f);
+                            self.BotStates[adjustedId].targetBoostCharge = UnityEngine.Mathf.Max(0f, UnityEngine.Mathf.Pow(UnityEngine.Random.Range(0f, 0.8f), 2f)-0.05f);
                         }
                         else
                         {
-                            if (!((CamScript.startupCountdown >= cx.BotStates[cs].targetBoostCharge)))
+                            if (!((CamScript.startupCountdown >= self.BotStates[adjustedId].targetBoostCharge)))
                             {
-                                KarInput.botInputs[cs, 5] = 1f;
+                                KarInput.botInputs[adjustedId, (int)KarKey.Boost] = 1f;
                             }
                         }
                     }
-                    else if (CamScript.kars[(int)cw].showScore && ((CamScript.mainMenu == MenuState.Playing) || (CamScript.mainMenu == MenuState.Paused)))
+                    else if (CamScript.kars[(int)myId].showScore && ((CamScript.mainMenu == MenuState.Playing) || (CamScript.mainMenu == MenuState.Paused)))
                     {
-                        if ((cx.trainingMode))
+                        if ((self.trainingMode))
                         {
-                            cx.BotStates[cs].targetId = -5;
+                            self.BotStates[adjustedId].targetId = -5;
                         }
-                        else if ((cx.BotStates[cs].targetId < 0))
+                        else if ((self.BotStates[adjustedId].targetId < 0))
                         {
-                            ct = cx.BotStates[cs].targetId;
-                            if ((ct == -1))
+                            if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.CatchFlag))
                             {
                                 if ((CamScript.mutators[3] && (CamScript.gameMode != 0) && (CamScript.gameMode != 3)))
                                 {
-                                    if (((cx.captureFlagInstance.followTarget < 0) || ((!(CamScript.teamEnabled) && (cx.captureFlagInstance.followTarget != (int)cw)) || (CamScript.teamEnabled && (CamScript.kars[cx.captureFlagInstance.followTarget].teamChill != CamScript.kars[(int)cw].teamChill)))))
+                                    if (((self.captureFlagInstance.followTarget < 0) || ((!(CamScript.teamEnabled) && (self.captureFlagInstance.followTarget != (int)myId)) || (CamScript.teamEnabled && (CamScript.kars[self.captureFlagInstance.followTarget].teamChill != CamScript.kars[(int)myId].teamChill)))))
                                     {
-                                        cx.BotStates[cs].targetId = -2;
+                                        self.BotStates[adjustedId].targetId = (int)BotTargetMode.ChaseCarrier;
                                     }
                                     else
                                     {
-                                        if ((cx.captureFlagInstance.followTarget == (int)cw))
+                                        if ((self.captureFlagInstance.followTarget == (int)myId))
                                         {
                                             if ((CamScript.gameMode == 4))
                                             {
-                                                cx.BotStates[cs].targetId = -4;
+                                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.ChaseFlag;
                                             }
                                             else
                                             {
-                                                cx.BotStates[cs].targetId = -1;
+                                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                             }
                                         }
                                         else
                                         {
-                                            cx.PickTarget(cs);
+                                            self.PickTarget(adjustedId);
                                         }
                                     }
                                 }
@@ -126,51 +119,51 @@ public partial class CamScript : UnityEngine.MonoBehaviour
                                 {
                                     if ((CamScript.gameMode == 4))
                                     {
-                                        cx.BotStates[cs].targetId = -3;
+                                        self.BotStates[adjustedId].targetId = (int)BotTargetMode.GetBall;
                                     }
                                     else
                                     {
                                         if (((CamScript.gameMode == 3)))
                                         {
-                                            if ((((cx.gambleTarget >= 0)) && !((CamScript.targetIndices[cx.gambleTarget] == (int)cw))))
+                                            if ((((self.gambleTarget >= 0)) && !((CamScript.targetIndices[self.gambleTarget] == (int)myId))))
                                             {
-                                                cx.BotStates[cs].targetId = CamScript.targetIndices[cx.gambleTarget];
+                                                self.BotStates[adjustedId].targetId = CamScript.targetIndices[self.gambleTarget];
                                             }
                                         }
                                         else
                                         {
-                                            cx.PickTarget(cs);
+                                            self.PickTarget(adjustedId);
                                         }
                                     }
                                 }
                             }
                             else
                             {
-                                if ((ct == -2))
+                                if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.ChaseCarrier))
                                 {
                                     if ((!CamScript.mutators[3] || (CamScript.gameMode == 0) || (CamScript.gameMode == 3)))
                                     {
-                                        cx.BotStates[cs].targetId = -1;
+                                        self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                     }
                                     else
                                     {
-                                        if ((cx.captureFlagInstance.followTarget == (int)cw))
+                                        if ((self.captureFlagInstance.followTarget == (int)myId))
                                         {
-                                            cx.BotStates[cs].targetId = -1;
+                                            self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                         }
                                         else
                                         {
-                                            if (((((CamScript.teamEnabled) && !((cx.captureFlagInstance.followTarget < 0)))) && ((CamScript.kars[cx.captureFlagInstance.followTarget].teamChill == CamScript.kars[(int)cw].teamChill))))
+                                            if (((((CamScript.teamEnabled) && !((self.captureFlagInstance.followTarget < 0)))) && ((CamScript.kars[self.captureFlagInstance.followTarget].teamChill == CamScript.kars[(int)myId].teamChill))))
                                             {
-                                                cx.BotStates[cs].targetId = -1;
+                                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                             }
                                             else
                                             {
-                                                if (!(((cx.captureFlagInstance.followTarget < 0))))
+                                                if (!(((self.captureFlagInstance.followTarget < 0))))
                                                 {
-                                                    if (!(((cx.getSafetyColour((CamScript.kars[cx.captureFlagInstance.followTarget].transform.position)).a <= 0.99f))))
+                                                    if (!(((self.getSafetyColour((CamScript.kars[self.captureFlagInstance.followTarget].transform.position)).a <= 0.99f))))
                                                     {
-                                                        cx.BotStates[cs].targetId = -1;
+                                                        self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                                     }
                                                 }
                                             }
@@ -179,314 +172,312 @@ public partial class CamScript : UnityEngine.MonoBehaviour
                                 }
                                 else
                                 {
-                                    if ((ct == -3))
+                                    if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.GetBall))
                                     {
                                         if (((CamScript.mutators[3]) || ((CamScript.gameMode != 4))))
                                         {
-                                            cx.BotStates[cs].targetId = -1;
+                                            self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                         }
                                         else
                                         {
                                             if (!((((CamScript.ballInstance).transform.position.y > 0))))
                                             {
-                                                cx.BotStates[cs].targetId = -1;
+                                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        if ((ct == -4))
+                                        if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.ChaseFlag))
                                         {
-                                            if ((!CamScript.mutators[3] || (CamScript.gameMode != 4) || (cx.captureFlagInstance.followTarget != (int)cw)))
+                                            if ((!CamScript.mutators[3] || (CamScript.gameMode != 4) || (self.captureFlagInstance.followTarget != (int)myId)))
                                             {
-                                                cx.BotStates[cs].targetId = -1;
+                                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                             }
                                         }
                                         else
                                         {
-                                            if ((ct == -5))
+                                            if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.TrainingMode))
                                             {
-                                                if (!(cx.trainingMode))
+                                                if (!(self.trainingMode))
                                                 {
-                                                    cx.BotStates[cs].targetId = -1;
+                                                    self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                                 }
                                             }
                                             else
                                             {
-                                                cx.BotStates[cs].targetId = -1;
+                                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                                             }
                                         }
                                     }
                                 }
                             }
                         }
-                        if ((cx.BotStates[cs].targetId >= 0))
+                        if ((self.BotStates[adjustedId].targetId >= 0))
                         {
-                            if (((((cx.getSafetyColour((CamScript.kars[cx.BotStates[cs].targetId].transform.position)).a > 0.99f))) || !((CamScript.karsActive[cx.BotStates[cs].targetId] >= 0.9f))))
+                            if (((((self.getSafetyColour((CamScript.kars[self.BotStates[adjustedId].targetId].transform.position)).a > 0.99f))) || !((CamScript.karsActive[self.BotStates[adjustedId].targetId] >= 0.9f))))
                             {
-                                cx.BotStates[cs].targetId = -1;
+                                self.BotStates[adjustedId].targetId = (int)BotTargetMode.CatchFlag;
                             }
                             else
                             {
                                 if ((CamScript.mutators[3] && (CamScript.gameMode != 3) && (CamScript.gameMode != 0)))
                                 {
-                                    if (((cx.captureFlagInstance.followTarget < 0) || !(CamScript.teamEnabled) || (CamScript.kars[cx.captureFlagInstance.followTarget].teamChill != CamScript.kars[(int)cw].teamChill)))
+                                    if (((self.captureFlagInstance.followTarget < 0) || !(CamScript.teamEnabled) || (CamScript.kars[self.captureFlagInstance.followTarget].teamChill != CamScript.kars[(int)myId].teamChill)))
                                     {
-                                        cx.BotStates[cs].targetId = -1;
+                                        self.BotStates[adjustedId].targetId = -1;
                                     }
                                 }
-                                if (((cx.BotStates[cs].targetId >= 0) && CamScript.mutators[2] && (CamScript.gameMode == 1) && !(CamScript.teamEnabled) && CamScript.kars[cx.BotStates[cs].targetId].selected))
+                                if (((self.BotStates[adjustedId].targetId >= 0) && CamScript.mutators[2] && (CamScript.gameMode == 1) && !(CamScript.teamEnabled) && CamScript.kars[self.BotStates[adjustedId].targetId].selected))
                                 {
-                                    cx.PickTarget(cs);
+                                    self.PickTarget(adjustedId);
                                 }
                             }
                         }
-                        cu = cx.BotStates[cs].targetId;
-                        if ((cu == -1))
+                        if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.CatchFlag))
                         {
-                            cx.BotStates[cs].zoneSafe = false;
+                            self.BotStates[adjustedId].zoneSafe = false;
                         }
                         else
                         {
-                            if ((cu == -2))
+                            if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.ChaseCarrier))
                             {
-                                cx.BotStates[cs].targetVec = (cx.captureFlagInstance.transform.position);
-                                cx.BotStates[cs].zoneSafe = cx.CheckZoneSafe(cs);
+                                self.BotStates[adjustedId].targetVec = (self.captureFlagInstance.transform.position);
+                                self.BotStates[adjustedId].zoneSafe = self.CheckZoneSafe(adjustedId);
                             }
                             else
                             {
-                                if ((cu == -3))
+                                if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.GetBall))
                                 {
-                                    cx.BotStates[cs].targetVec = (CamScript.ballInstance.transform.position);
-                                    cx.BotStates[cs].zoneSafe = cx.CheckZoneSafe(cs);
+                                    self.BotStates[adjustedId].targetVec = (CamScript.ballInstance.transform.position);
+                                    self.BotStates[adjustedId].zoneSafe = self.CheckZoneSafe(adjustedId);
                                 }
                                 else
                                 {
-                                    if ((cu == -4))
+                                    if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.ChaseFlag))
                                     {
-                                        if ((CamScript.kars[(int)cw].teamChill))
+                                        if ((CamScript.kars[(int)myId].teamChill))
                                         {
-                                            cx.BotStates[cs].targetVec = CamScript.chillGoalPos;
+                                            self.BotStates[adjustedId].targetVec = CamScript.chillGoalPos;
                                         }
                                         else
                                         {
-                                            cx.BotStates[cs].targetVec = CamScript.heatGoalPos;
+                                            self.BotStates[adjustedId].targetVec = CamScript.heatGoalPos;
                                         }
-                                        cx.BotStates[cs].zoneSafe = true;
+                                        self.BotStates[adjustedId].zoneSafe = true;
                                     }
                                     else
                                     {
-                                        if ((cu == -5))
+                                        if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.TrainingMode))
                                         {
-                                            cx.BotStates[cs].zoneSafe = false;
+                                            self.BotStates[adjustedId].zoneSafe = false;
                                         }
                                         else
                                         {
-                                            if (((cx.BotStates[cs].targetId >= 0)))
+                                            if (((self.BotStates[adjustedId].targetId >= 0)))
                                             {
-                                                cx.BotStates[cs].targetVec = (CamScript.kars[cx.BotStates[cs].targetId].transform.position);
-                                                cx.BotStates[cs].zoneSafe = cx.CheckZoneSafe(cs);
+                                                self.BotStates[adjustedId].targetVec = (CamScript.kars[self.BotStates[adjustedId].targetId].transform.position);
+                                                self.BotStates[adjustedId].zoneSafe = self.CheckZoneSafe(adjustedId);
                                             }
                                             else
                                             {
-                                                cx.BotStates[cs].targetId = -1;
-                                                cx.BotStates[cs].zoneSafe = false;
+                                                self.BotStates[adjustedId].targetId = -1;
+                                                self.BotStates[adjustedId].zoneSafe = false;
                                             }
                                         }
                                     }
                                 }
                             }
                         }
-                        if ((CamScript.kars[(int)cw].goingAgainstAWall > 30f))
+                        if ((CamScript.kars[(int)myId].goingAgainstAWall > 30f))
                         {
-                            CamScript.kars[(int)cw].goingAgainstAWall = 0;
-                            KarInput.botInputs[cs, 4] = 0;
-                            KarInput.botInputs[cs, 0] = 0;
-                            KarInput.botInputs[cs, 5] = 0;
-                            KarInput.botInputs[cs, 2] = 0;
-                            KarInput.botInputs[cs, 3] = 0;
-                            KarInput.botInputs[cs, 1] = 1f;
-                            yield return cx.StartCoroutine_Auto(cx.WaitForFixedUpdates(40));
-                            KarInput.botInputs[cs, 4] = 0;
-                            KarInput.botInputs[cs, 0] = 0;
-                            KarInput.botInputs[cs, 5] = 0;
-                            KarInput.botInputs[cs, 2] = 0;
-                            KarInput.botInputs[cs, 3] = 0;
-                            KarInput.botInputs[cs, 1] = 0;
+                            CamScript.kars[(int)myId].goingAgainstAWall = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.HandBrake] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Up] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Boost] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Left] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Right] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Down] = 1f;
+                            yield return self.StartCoroutine_Auto(self.WaitForFixedUpdates(40));
+                            KarInput.botInputs[adjustedId, (int)KarKey.HandBrake] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Up] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Boost] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Left] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Right] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Down] = 0;
                         }
-                        else if ((cx.BotStates[cs].zoneSafe))
+                        else if ((self.BotStates[adjustedId].zoneSafe))
                         {
-                            KarInput.botInputs[cs, 4] = 0;
-                            KarInput.botInputs[cs, 0] = 0;
-                            KarInput.botInputs[cs, 5] = 0;
-                            KarInput.botInputs[cs, 2] = 0;
-                            KarInput.botInputs[cs, 3] = 0;
-                            KarInput.botInputs[cs, 1] = 0;
-                            cx.BotStates[cs].safetyColour = cx.getSafetyColour(CamScript.kars[cx.BotStates[cs].myId].transform.position);
-                            cx.BotStates[cs].surfaceColour = cx.getBoundaryColour(CamScript.kars[cx.BotStates[cs].myId].transform.position);
-                            if ((CamScript.kars[(int)cw].isTipped && (CamScript.kars[(int)cw].heatFactor > 0.1f) && (CamScript.kars[(int)cw].boostPower > 65f)))
+                            KarInput.botInputs[adjustedId, (int)KarKey.HandBrake] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Up] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Boost] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Left] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Right] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Down] = 0;
+                            self.BotStates[adjustedId].safetyColour = self.getSafetyColour(CamScript.kars[self.BotStates[adjustedId].myId].transform.position);
+                            self.BotStates[adjustedId].surfaceColour = self.getBoundaryColour(CamScript.kars[self.BotStates[adjustedId].myId].transform.position);
+                            if ((CamScript.kars[(int)myId].isTipped && (CamScript.kars[(int)myId].heatFactor > 0.1f) && (CamScript.kars[(int)myId].boostPower > 65f)))
                             {
-                                yield return cx.StartCoroutine_Auto(cx.BotTapBoost(cs));
+                                yield return self.StartCoroutine_Auto(self.BotTapBoost(adjustedId));
                             }
-                            else if ((((cx.BotStates[cs].surfaceColour.r >= 0.4f) || !(cx.BotStates[cs].safetyColour.a <= 0.95f)) && !(CamScript.kars[(int)cw].heatFactor <= 0.3f) && CamScript.kars[(int)cw].isGrounded))
+                            else if ((((self.BotStates[adjustedId].surfaceColour.r >= 0.4f) || !(self.BotStates[adjustedId].safetyColour.a <= 0.95f)) && !(CamScript.kars[(int)myId].heatFactor <= 0.3f) && CamScript.kars[(int)myId].isGrounded))
                             {
-                                yield return cx.StartCoroutine_Auto(cx.BotToSafety(cs));
+                                yield return self.StartCoroutine_Auto(self.BotToSafety(adjustedId));
                             }
-                            if (!(CamScript.kars[cx.BotStates[cs].myId].friction >= 0.4f))
+                            if (!(CamScript.kars[self.BotStates[adjustedId].myId].friction >= 0.4f))
                             {
-                                yield return cx.StartCoroutine_Auto(cx.BotRecovery(cs));
+                                yield return self.StartCoroutine_Auto(self.BotRecovery(adjustedId));
                             }
-                            cv = cx.BotStates[cs].targetId;
-                            if ((cv == -2))
+                            if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.ChaseCarrier))
                             {
-                                if (((cx.captureFlagInstance.followTarget >= 0)))
+                                if (((self.captureFlagInstance.followTarget >= 0)))
                                 {
-                                    cx.BotStates[cs].targetVec = (cx.BotStates[cs].targetVec+CamScript.kars[cx.captureFlagInstance.followTarget].rigidbody.velocity*(UnityEngine.Mathf.Clamp((CamScript.kars[cx.captureFlagInstance.followTarget].transform.position-CamScript.kars[(int)cw].transform.position).magnitude-7f, 0f, 60f)*0.0045f));
+                                    self.BotStates[adjustedId].targetVec = (self.BotStates[adjustedId].targetVec+CamScript.kars[self.captureFlagInstance.followTarget].rigidbody.velocity*(UnityEngine.Mathf.Clamp((CamScript.kars[self.captureFlagInstance.followTarget].transform.position-CamScript.kars[(int)myId].transform.position).magnitude-7f, 0f, 60f)*0.0045f));
                                 }
-                                cx.targDist = (CamScript.kars[(int)cw].transform.position-cx.BotStates[cs].targetVec).magnitude;
-                                if (((CamScript.gameMode != 4))) {cx.FlowAdjustTarget(cs);}
-                                cx.BotStates[cs].targetVec.y = (cx.targDist);
-                            }
-                            else
-                            {
-                                if ((cv == -3))
-                                {
-                                    if ((CamScript.kars[cx.BotStates[cs].myId].teamChill))
-                                    {
-                                        cx.BotStates[cs].targetVec = (cx.BotStates[cs].targetVec+(cx.BotStates[cs].targetVec-CamScript.chillGoalPos).normalized*10f);
-                                    }
-                                    else
-                                    {
-                                        cx.BotStates[cs].targetVec = (cx.BotStates[cs].targetVec+(cx.BotStates[cs].targetVec-CamScript.heatGoalPos).normalized*10f);
-                                    }
-                                    cx.BotStates[cs].targetVec.y = (CamScript.kars[(int)cw].transform.position-cx.BotStates[cs].targetVec).magnitude;
-                                }
-                                else if ((cv != -4))
-                                {
-                                    if (((cx.BotStates[cs].targetId >= 0)))
-                                    {
-                                        cx.BotStates[cs].targetVec = (cx.BotStates[cs].targetVec+CamScript.kars[cx.BotStates[cs].targetId].rigidbody.velocity*(UnityEngine.Mathf.Clamp((CamScript.kars[cx.BotStates[cs].targetId].transform.position-CamScript.kars[(int)cw].transform.position).magnitude-7f, 0f, 60f)*0.0045f));
-                                        cx.targDist = (CamScript.kars[(int)cw].transform.position-cx.BotStates[cs].targetVec).magnitude;
-                                        cx.FlowAdjustTarget(cs);
-                                        cx.BotStates[cs].targetVec.y = (cx.targDist);
-                                    }
-                                    else
-                                    {
-                                        cx.BotStates[cs].targetId = -1;
-                                        cx.BotStates[cs].targetVec = (new UnityEngine.Vector3(0f, 1000f, 0f));
-                                    }
-                                }
-                            }
-                            cx.tempVec = (CamScript.kars[(int)cw].transform.InverseTransformPoint(cx.BotStates[cs].targetVec));
-                            if ((cx.tempVec.z > 0))
-                            {
-                                if ((CamScript.kars[(int)cw].isGrounded && !((CamScript.kars[(int)cw].friction <= 0.6f))))
-                                {
-                                    KarInput.botInputs[cs, 0] = 1f;
-                                }
-                                else
-                                {
-                                    KarInput.botInputs[cs, 0] = 0;
-                                }
-                                KarInput.botInputs[cs, 1] = 0;
-                                KarInput.botInputs[cs, 5] = 0;
-                                KarInput.botInputs[cs, 4] = 0;
-                                KarInput.botInputs[cs, 2] = UnityEngine.Mathf.Clamp(-cx.tempVec.x, 0f, 1f);
-                                KarInput.botInputs[cs, 3] = UnityEngine.Mathf.Clamp(cx.tempVec.x, 0f, 1f);
-                                if ((!(UnityEngine.Mathf.Abs(cx.tempVec.x) >= 0.5f) && (cx.BotStates[cs].targetVec.y < 40f)) || (!(UnityEngine.Mathf.Abs(cx.tempVec.x) >= 1f) && !(cx.BotStates[cs].targetVec.y >= 30f)))
-                                {
-                                    yield return cx.StartCoroutine_Auto(cx.BotTapBoost(cs));
-                                }
+                                self.targDist = (CamScript.kars[(int)myId].transform.position-self.BotStates[adjustedId].targetVec).magnitude;
+                                if (((CamScript.gameMode != 4))) {self.FlowAdjustTarget(adjustedId);}
+                                self.BotStates[adjustedId].targetVec.y = (self.targDist);
                             }
                             else
                             {
-                                cx.tempVec2 = (CamScript.kars[(int)cw].transform.InverseTransformDirection(cx.ColourToVec(cx.BotStates[cs].safetyColour)));
-                                if (!(((-cx.tempVec2.z * cx.BotStates[cs].safetyColour.a) >= 0.5f) || (CamScript.kars[(int)cw].wheelSpeed <= CamScript.kars[(int)cw].maxWheelSpeed*0.5f)))
+                                if ((self.BotStates[adjustedId].targetId == (int)BotTargetMode.GetBall))
                                 {
-                                    yield return cx.StartCoroutine_Auto(cx.BotFull180(cs, cx.tempVec.x));
-                                }
-                                else if (!(cx.tempVec2.z >= 0))
-                                {
-                                    if (((cx.BotStates[cs].safetyColour.a > 0.7f) && (UnityEngine.Mathf.Abs(cx.tempVec.x) > 0.5f)))
+                                    if ((CamScript.kars[self.BotStates[adjustedId].myId].teamChill))
                                     {
-                                        yield return cx.StartCoroutine_Auto(cx.BotReverseToTarget(cs, -cx.tempVec2.x));
+                                        self.BotStates[adjustedId].targetVec = (self.BotStates[adjustedId].targetVec+(self.BotStates[adjustedId].targetVec-CamScript.chillGoalPos).normalized*10f);
                                     }
                                     else
                                     {
-                                        yield return cx.StartCoroutine_Auto(cx.BotReverseToTarget(cs, cx.tempVec.x));
+                                        self.BotStates[adjustedId].targetVec = (self.BotStates[adjustedId].targetVec+(self.BotStates[adjustedId].targetVec-CamScript.heatGoalPos).normalized*10f);
+                                    }
+                                    self.BotStates[adjustedId].targetVec.y = (CamScript.kars[(int)myId].transform.position-self.BotStates[adjustedId].targetVec).magnitude;
+                                }
+                                else if ((self.BotStates[adjustedId].targetId != (int)BotTargetMode.ChaseFlag))
+                                {
+                                    if (((self.BotStates[adjustedId].targetId >= 0)))
+                                    {
+                                        self.BotStates[adjustedId].targetVec = (self.BotStates[adjustedId].targetVec+CamScript.kars[self.BotStates[adjustedId].targetId].rigidbody.velocity*(UnityEngine.Mathf.Clamp((CamScript.kars[self.BotStates[adjustedId].targetId].transform.position-CamScript.kars[(int)myId].transform.position).magnitude-7f, 0f, 60f)*0.0045f));
+                                        self.targDist = (CamScript.kars[(int)myId].transform.position-self.BotStates[adjustedId].targetVec).magnitude;
+                                        self.FlowAdjustTarget(adjustedId);
+                                        self.BotStates[adjustedId].targetVec.y = (self.targDist);
+                                    }
+                                    else
+                                    {
+                                        self.BotStates[adjustedId].targetId = -1;
+                                        self.BotStates[adjustedId].targetVec = (new UnityEngine.Vector3(0f, 1000f, 0f));
+                                    }
+                                }
+                            }
+                            self.tempVec = (CamScript.kars[(int)myId].transform.InverseTransformPoint(self.BotStates[adjustedId].targetVec));
+                            if ((self.tempVec.z > 0))
+                            {
+                                if ((CamScript.kars[(int)myId].isGrounded && !((CamScript.kars[(int)myId].friction <= 0.6f))))
+                                {
+                                    KarInput.botInputs[adjustedId, (int)KarKey.Up] = 1f;
+                                }
+                                else
+                                {
+                                    KarInput.botInputs[adjustedId, (int)KarKey.Up] = 0;
+                                }
+                                KarInput.botInputs[adjustedId, (int)KarKey.Down] = 0;
+                                KarInput.botInputs[adjustedId, (int)KarKey.Boost] = 0;
+                                KarInput.botInputs[adjustedId, (int)KarKey.HandBrake] = 0;
+                                KarInput.botInputs[adjustedId, (int)KarKey.Left] = UnityEngine.Mathf.Clamp(-self.tempVec.x, 0f, 1f);
+                                KarInput.botInputs[adjustedId, (int)KarKey.Right] = UnityEngine.Mathf.Clamp(self.tempVec.x, 0f, 1f);
+                                if ((!(UnityEngine.Mathf.Abs(self.tempVec.x) >= 0.5f) && (self.BotStates[adjustedId].targetVec.y < 40f)) || (!(UnityEngine.Mathf.Abs(self.tempVec.x) >= 1f) && !(self.BotStates[adjustedId].targetVec.y >= 30f)))
+                                {
+                                    yield return self.StartCoroutine_Auto(self.BotTapBoost(adjustedId));
+                                }
+                            }
+                            else
+                            {
+                                self.tempVec2 = (CamScript.kars[(int)myId].transform.InverseTransformDirection(self.ColourToVec(self.BotStates[adjustedId].safetyColour)));
+                                if (!(((-self.tempVec2.z * self.BotStates[adjustedId].safetyColour.a) >= 0.5f) || (CamScript.kars[(int)myId].wheelSpeed <= CamScript.kars[(int)myId].maxWheelSpeed*0.5f)))
+                                {
+                                    yield return self.StartCoroutine_Auto(self.BotFull180(adjustedId, self.tempVec.x));
+                                }
+                                else if (!(self.tempVec2.z >= 0))
+                                {
+                                    if (((self.BotStates[adjustedId].safetyColour.a > 0.7f) && (UnityEngine.Mathf.Abs(self.tempVec.x) > 0.5f)))
+                                    {
+                                        yield return self.StartCoroutine_Auto(self.BotReverseToTarget(adjustedId, -self.tempVec2.x));
+                                    }
+                                    else
+                                    {
+                                        yield return self.StartCoroutine_Auto(self.BotReverseToTarget(adjustedId, self.tempVec.x));
                                     }
                                 }
                                 else
                                 {
-                                    if (((cx.BotStates[cs].safetyColour.a > 0.7f) && (UnityEngine.Mathf.Abs(cx.tempVec.x) > 0.5f)))
+                                    if (((self.BotStates[adjustedId].safetyColour.a > 0.7f) && (UnityEngine.Mathf.Abs(self.tempVec.x) > 0.5f)))
                                     {
-                                        yield return cx.StartCoroutine_Auto(cx.BotForwardToTarget(cs, -cx.tempVec2.x));
+                                        yield return self.StartCoroutine_Auto(self.BotForwardToTarget(adjustedId, -self.tempVec2.x));
                                     }
                                     else
                                     {
-                                        yield return cx.StartCoroutine_Auto(cx.BotForwardToTarget(cs, cx.tempVec.x));
+                                        yield return self.StartCoroutine_Auto(self.BotForwardToTarget(adjustedId, self.tempVec.x));
                                     }
                                 }
                             }
                         }
                         else
                         {
-                            KarInput.botInputs[cs, 4] = 0;
-                            KarInput.botInputs[cs, 0] = 1f;
-                            KarInput.botInputs[cs, 5] = 0;
-                            KarInput.botInputs[cs, 2] = 0;
-                            KarInput.botInputs[cs, 3] = 0;
-                            KarInput.botInputs[cs, 1] = 0;
-                            cx.BotStates[cs].safetyColour = cx.getSafetyColour(CamScript.kars[cx.BotStates[cs].myId].transform.position);
-                            cx.BotStates[cs].surfaceColour = cx.getBoundaryColour(CamScript.kars[cx.BotStates[cs].myId].transform.position);
-                            if ((CamScript.kars[(int)cw].isTipped && (CamScript.kars[(int)cw].heatFactor > 0.1f) && (CamScript.kars[(int)cw].boostPower > 65f)))
+                            KarInput.botInputs[adjustedId, (int)KarKey.HandBrake] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Up] = 1f;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Boost] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Left] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Right] = 0;
+                            KarInput.botInputs[adjustedId, (int)KarKey.Down] = 0;
+                            self.BotStates[adjustedId].safetyColour = self.getSafetyColour(CamScript.kars[self.BotStates[adjustedId].myId].transform.position);
+                            self.BotStates[adjustedId].surfaceColour = self.getBoundaryColour(CamScript.kars[self.BotStates[adjustedId].myId].transform.position);
+                            if ((CamScript.kars[(int)myId].isTipped && (CamScript.kars[(int)myId].heatFactor > 0.1f) && (CamScript.kars[(int)myId].boostPower > 65f)))
                             {
-                                yield return cx.StartCoroutine_Auto(cx.BotTapBoost(cs));
+                                yield return self.StartCoroutine_Auto(self.BotTapBoost(adjustedId));
                             }
-                            else if ((((cx.BotStates[cs].surfaceColour.r >= 0.4f) || !(cx.BotStates[cs].safetyColour.a <= 0.95f)) && !(CamScript.kars[(int)cw].heatFactor <= 0.3f) && CamScript.kars[(int)cw].isGrounded))
+                            else if ((((self.BotStates[adjustedId].surfaceColour.r >= 0.4f) || !(self.BotStates[adjustedId].safetyColour.a <= 0.95f)) && !(CamScript.kars[(int)myId].heatFactor <= 0.3f) && CamScript.kars[(int)myId].isGrounded))
                             {
-                                yield return cx.StartCoroutine_Auto(cx.BotToSafety(cs));
+                                yield return self.StartCoroutine_Auto(self.BotToSafety(adjustedId));
                             }
-                            if (!(CamScript.kars[cx.BotStates[cs].myId].friction >= 0.4f))
+                            if (!(CamScript.kars[self.BotStates[adjustedId].myId].friction >= 0.4f))
                             {
-                                yield return cx.StartCoroutine_Auto(cx.BotRecovery(cs));
+                                yield return self.StartCoroutine_Auto(self.BotRecovery(adjustedId));
                             }
-                            cx.tempVec = (cx.ColourToVec(cx.BotStates[cs].safetyColour));
-                            cx.safetyDir = (CamScript.kars[cx.BotStates[cs].myId].transform.InverseTransformDirection(cx.tempVec));
-                            if (!(cx.safetyDir.x > 0))
+                            self.tempVec = (self.ColourToVec(self.BotStates[adjustedId].safetyColour));
+                            self.safetyDir = (CamScript.kars[self.BotStates[adjustedId].myId].transform.InverseTransformDirection(self.tempVec));
+                            if (!(self.safetyDir.x > 0))
                             {
-                                KarInput.botInputs[cs, 3] = 0;
-                                KarInput.botInputs[cs, 2] = UnityEngine.Mathf.Min(-cx.safetyDir.x*1.25f, 1f);
+                                KarInput.botInputs[adjustedId, (int)KarKey.Right] = 0;
+                                KarInput.botInputs[adjustedId, (int)KarKey.Left] = UnityEngine.Mathf.Min(-self.safetyDir.x*1.25f, 1f);
                             }
                             else
                             {
-                                KarInput.botInputs[cs, 3] = UnityEngine.Mathf.Min(cx.safetyDir.x*1.25f, 1f);
-                                KarInput.botInputs[cs, 2] = 0;
+                                KarInput.botInputs[adjustedId, (int)KarKey.Right] = UnityEngine.Mathf.Min(self.safetyDir.x*1.25f, 1f);
+                                KarInput.botInputs[adjustedId, (int)KarKey.Left] = 0;
                             }
-                            UnityEngine.Debug.Log((cx.safetyDir.ToString()));
-                            if ((cx.BotStates[cs].targetId == -5))
+                            UnityEngine.Debug.Log((self.safetyDir.ToString()));
+                            if ((self.BotStates[adjustedId].targetId == -5))
                             {
-                                cx.tempVec2 = (CamScript.kars[cx.BotStates[cs].myId].transform.forward*50f+CamScript.kars[cx.BotStates[cs].myId].transform.position);
-                                cx.i = 0;
-                                for (; (cx.i < 8); cx.i = (cx.i + 1)) 
+                                self.tempVec2 = (CamScript.kars[self.BotStates[adjustedId].myId].transform.forward*50f+CamScript.kars[self.BotStates[adjustedId].myId].transform.position);
+                                self.i = 0;
+                                for (; (self.i < 8); self.i = (self.i + 1)) 
                                 {
-                                    if (((CamScript.targetIndices[cx.i] >= 0) && (CamScript.targetIndices[cx.i] != (int)cw)) && !((cx.tempVec2-CamScript.kars[CamScript.targetIndices[cx.i]].transform.position).magnitude >= 60f))
+                                    if (((CamScript.targetIndices[self.i] >= 0) && (CamScript.targetIndices[self.i] != (int)myId)) && !((self.tempVec2-CamScript.kars[CamScript.targetIndices[self.i]].transform.position).magnitude >= 60f))
                                     {
-                                        cx.tempVec = (-CamScript.kars[cx.BotStates[cs].myId].transform.forward);
+                                        self.tempVec = (-CamScript.kars[self.BotStates[adjustedId].myId].transform.forward);
                                         break;
                                     }
                                 }
                             }
                             else
                             {
-                                cx.i = 8;
+                                self.i = 8;
                             }
-                            if (!(cx.i >= 8 && ((cx.safetyDir.z >= 0) || (!((cx.BotStates[cs].surfaceColour.r > 0)) && (cx.BotStates[cs].safetyColour.a <= 0.3f)))))
+                            if (!(self.i >= 8 && ((self.safetyDir.z >= 0) || (!((self.BotStates[adjustedId].surfaceColour.r > 0)) && (self.BotStates[adjustedId].safetyColour.a <= 0.3f)))))
                             {
-                                cx.BotStates[cs].targetVec = (CamScript.kars[cx.BotStates[cs].myId].transform.position+cx.tempVec*100f);
-                                yield return cx.StartCoroutine_Auto(cx.BotForwardToTarget(cs, cx.safetyDir.x+UnityEngine.Random.Range(-0.5f, 0.5f)));
-                                KarInput.botInputs[cs, 0] = 1f;
-                                KarInput.botInputs[cs, 1] = 0;
+                                self.BotStates[adjustedId].targetVec = (CamScript.kars[self.BotStates[adjustedId].myId].transform.position+self.tempVec*100f);
+                                yield return self.StartCoroutine_Auto(self.BotForwardToTarget(adjustedId, self.safetyDir.x+UnityEngine.Random.Range(-0.5f, 0.5f)));
+                                KarInput.botInputs[adjustedId, (int)KarKey.Up] = 1f;
+                                KarInput.botInputs[adjustedId, (int)KarKey.Down] = 0;
                             }
                         }
                     }
@@ -497,13 +488,13 @@ public partial class CamScript : UnityEngine.MonoBehaviour
     }
     
     [System.Serializable]
-    internal sealed class ai : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
+    internal sealed class BotChaseLoneFlagGenerator : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
     {
         internal int adjustedId;
         
         internal CamScript self;
         
-        public ai(int adjustedId, CamScript self_)
+        public BotChaseLoneFlagGenerator(int adjustedId, CamScript self_)
         {
             this.adjustedId = adjustedId;
             this.self = self_;
@@ -511,11 +502,11 @@ public partial class CamScript : UnityEngine.MonoBehaviour
         
         public override System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> GetEnumerator()
         {
-            return new CamScript.ai.aj(adjustedId, self);
+            return new CamScript.BotChaseLoneFlagGenerator.Enumerator(adjustedId, self);
         }
         
         [System.Serializable]
-        internal sealed class aj : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
         {
             internal int adjustedId;
             
@@ -523,7 +514,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
             
             private System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> steps;
             
-            public aj(int adjustedId, CamScript self_)
+            public Enumerator(int adjustedId, CamScript self_)
             {
                 this.adjustedId = adjustedId;
                 this.self = self_;
@@ -583,7 +574,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
     }
     
     [System.Serializable]
-    internal sealed class ak : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
+    internal sealed class BotForwardToTargetGenerator : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
     {
         internal int adjustedId;
         
@@ -591,7 +582,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
         
         internal CamScript self;
         
-        public ak(int adjustedId, float dir, CamScript self_)
+        public BotForwardToTargetGenerator(int adjustedId, float dir, CamScript self_)
         {
             this.adjustedId = adjustedId;
             this.dir = dir;
@@ -600,11 +591,11 @@ public partial class CamScript : UnityEngine.MonoBehaviour
         
         public override System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> GetEnumerator()
         {
-            return new CamScript.ak.al(adjustedId, dir, self);
+            return new CamScript.BotForwardToTargetGenerator.Enumerator(adjustedId, dir, self);
         }
         
         [System.Serializable]
-        internal sealed class al : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
         {
             internal int frames;
             
@@ -618,7 +609,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
             
             private System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> steps;
             
-            public al(int adjustedId, float dir, CamScript self_)
+            public Enumerator(int adjustedId, float dir, CamScript self_)
             {
                 this.adjustedId = adjustedId;
                 this.dir = dir;
@@ -706,7 +697,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
     }
     
     [System.Serializable]
-    internal sealed class am : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
+    internal sealed class BotReverseToTargetGenerator : Boo.Lang.GenericGenerator<UnityEngine.YieldInstruction>
     {
         internal int adjustedId;
         
@@ -714,7 +705,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
         
         internal CamScript self;
         
-        public am(int adjustedId, float dir, CamScript self_)
+        public BotReverseToTargetGenerator(int adjustedId, float dir, CamScript self_)
         {
             this.adjustedId = adjustedId;
             this.dir = dir;
@@ -723,11 +714,11 @@ public partial class CamScript : UnityEngine.MonoBehaviour
         
         public override System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> GetEnumerator()
         {
-            return new CamScript.am.an(adjustedId, dir, self);
+            return new CamScript.BotReverseToTargetGenerator.Enumerator(adjustedId, dir, self);
         }
         
         [System.Serializable]
-        internal sealed class an : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.YieldInstruction>, System.Collections.IEnumerator
         {
             internal int frames;
             
@@ -741,7 +732,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
             
             private System.Collections.Generic.IEnumerator<UnityEngine.YieldInstruction> steps;
             
-            public an(int adjustedId, float dir, CamScript self_)
+            public Enumerator(int adjustedId, float dir, CamScript self_)
             {
                 this.adjustedId = adjustedId;
                 this.dir = dir;

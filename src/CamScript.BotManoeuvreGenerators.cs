@@ -5,21 +5,21 @@ using System.Collections.Generic;
 
 public partial class CamScript : MonoBehaviour {
     [Serializable]
-    internal sealed class ao : Boo.Lang.GenericGenerator<YieldInstruction> {
+    internal sealed class BotRunWithFlagGenerator : Boo.Lang.GenericGenerator<YieldInstruction> {
         internal int botId;
         internal CamScript owner;
-        public ao(int adjustedId, CamScript self_) {
+        public BotRunWithFlagGenerator(int adjustedId, CamScript self_) {
             this.botId = adjustedId;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<YieldInstruction> GetEnumerator() {
-            return new CamScript.ao.ap(botId, owner);
+            return new CamScript.BotRunWithFlagGenerator.Enumerator(botId, owner);
         }
         [Serializable]
-        internal sealed class ap : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
             internal int botId;
             internal CamScript owner;
-            public ap(int adjustedId, CamScript self_) {
+            public Enumerator(int adjustedId, CamScript self_) {
                 this.botId = adjustedId;
                 this.owner = self_;
             }
@@ -104,21 +104,21 @@ public partial class CamScript : MonoBehaviour {
         }
     }
     [Serializable]
-    internal sealed class aq : Boo.Lang.GenericGenerator<Coroutine> {
+    internal sealed class BotRecoveryGenerator : Boo.Lang.GenericGenerator<Coroutine> {
         internal int botId;
         internal CamScript owner;
-        public aq(int adjustedId, CamScript self_) {
+        public BotRecoveryGenerator(int adjustedId, CamScript self_) {
             this.botId = adjustedId;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator() {
-            return new CamScript.aq.ar(botId, owner);
+            return new CamScript.BotRecoveryGenerator.Enumerator(botId, owner);
         }
         [Serializable]
-        internal sealed class ar : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
             internal int botId;
             internal CamScript owner;
-            public ar(int adjustedId, CamScript self_) {
+            public Enumerator(int adjustedId, CamScript self_) {
                 this.botId = adjustedId;
                 this.owner = self_;
             }
@@ -163,22 +163,22 @@ public partial class CamScript : MonoBehaviour {
         }
     }
     [Serializable]
-    internal sealed class at : Boo.Lang.GenericGenerator<YieldInstruction> {
+    internal sealed class BotToSafetyGenerator : Boo.Lang.GenericGenerator<YieldInstruction> {
         internal int botId;
         internal CamScript owner;
-        public at(int adjustedId, CamScript self_) {
+        public BotToSafetyGenerator(int adjustedId, CamScript self_) {
             this.botId = adjustedId;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<YieldInstruction> GetEnumerator() {
-            return new CamScript.at.au(botId, owner);
+            return new CamScript.BotToSafetyGenerator.Enumerator(botId, owner);
         }
         [Serializable]
-        internal sealed class au : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
             internal float steer;
             internal int botId;
             internal CamScript owner;
-            public au(int adjustedId, CamScript self_) {
+            public Enumerator(int adjustedId, CamScript self_) {
                 this.botId = adjustedId;
                 this.owner = self_;
             }
@@ -241,24 +241,24 @@ public partial class CamScript : MonoBehaviour {
         }
     }
     [Serializable]
-    internal sealed class av : Boo.Lang.GenericGenerator<Coroutine> {
+    internal sealed class BotSafe180Generator : Boo.Lang.GenericGenerator<Coroutine> {
         internal int botId;
         internal float dir;
         internal CamScript owner;
-        public av(int adjustedId, float dir, CamScript self_) {
+        public BotSafe180Generator(int adjustedId, float dir, CamScript self_) {
             this.botId = adjustedId;
             this.dir = dir;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator() {
-            return new CamScript.av.aw(botId, dir, owner);
+            return new CamScript.BotSafe180Generator.Enumerator(botId, dir, owner);
         }
         [Serializable]
-        internal sealed class aw : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
             internal int botId;
             internal float dir;
             internal CamScript owner;
-            public aw(int adjustedId, float dir, CamScript self_) {
+            public Enumerator(int adjustedId, float dir, CamScript self_) {
                 this.botId = adjustedId;
                 this.dir = dir;
                 this.owner = self_;
@@ -282,24 +282,24 @@ public partial class CamScript : MonoBehaviour {
         }
     }
     [Serializable]
-    internal sealed class ax : Boo.Lang.GenericGenerator<Coroutine> {
+    internal sealed class BotFull180Generator : Boo.Lang.GenericGenerator<Coroutine> {
         internal int botId;
         internal float dir;
         internal CamScript owner;
-        public ax(int adjustedId, float dir, CamScript self_) {
+        public BotFull180Generator(int adjustedId, float dir, CamScript self_) {
             this.botId = adjustedId;
             this.dir = dir;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator() {
-            return new CamScript.ax.ay(botId, dir, owner);
+            return new CamScript.BotFull180Generator.Enumerator(botId, dir, owner);
         }
         [Serializable]
-        internal sealed class ay : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
             internal int botId;
             internal float dir;
             internal CamScript owner;
-            public ay(int adjustedId, float dir, CamScript self_) {
+            public Enumerator(int adjustedId, float dir, CamScript self_) {
                 this.botId = adjustedId;
                 this.dir = dir;
                 this.owner = self_;
@@ -323,24 +323,24 @@ public partial class CamScript : MonoBehaviour {
         }
     }
     [Serializable]
-    internal sealed class az : Boo.Lang.GenericGenerator<YieldInstruction> {
+    internal sealed class Bot180Generator : Boo.Lang.GenericGenerator<YieldInstruction> {
         internal int botId;
         internal float dir;
         internal CamScript owner;
-        public az(int adjustedId, float dir, CamScript self_) {
+        public Bot180Generator(int adjustedId, float dir, CamScript self_) {
             this.botId = adjustedId;
             this.dir = dir;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<YieldInstruction> GetEnumerator() {
-            return new CamScript.az.ba(botId, dir, owner);
+            return new CamScript.Bot180Generator.Enumerator(botId, dir, owner);
         }
         [Serializable]
-        internal sealed class ba : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
             internal int botId;
             internal float dir;
             internal CamScript owner;
-            public ba(int adjustedId, float dir, CamScript self_) {
+            public Enumerator(int adjustedId, float dir, CamScript self_) {
                 this.botId = adjustedId;
                 this.dir = dir;
                 this.owner = self_;
@@ -379,21 +379,21 @@ public partial class CamScript : MonoBehaviour {
         }
     }
     [Serializable]
-    internal sealed class bb : Boo.Lang.GenericGenerator<Coroutine> {
+    internal sealed class BotForward180Generator : Boo.Lang.GenericGenerator<Coroutine> {
         internal int botId;
         internal CamScript owner;
-        public bb(int adjustedId, CamScript self_) {
+        public BotForward180Generator(int adjustedId, CamScript self_) {
             this.botId = adjustedId;
             this.owner = self_;
         }
         public override System.Collections.Generic.IEnumerator<Coroutine> GetEnumerator() {
-            return new CamScript.bb.bc(botId, owner);
+            return new CamScript.BotForward180Generator.Enumerator(botId, owner);
         }
         [Serializable]
-        internal sealed class bc : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
+        internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
             internal int botId;
             internal CamScript owner;
-            public bc(int adjustedId, CamScript self_) {
+            public Enumerator(int adjustedId, CamScript self_) {
                 this.botId = adjustedId;
                 this.owner = self_;
             }
