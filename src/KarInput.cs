@@ -31,120 +31,94 @@ public class KarInput : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		configuredKeys = ((int[,])(Array.CreateInstance(typeof(int), new int[2]
+		configuredKeys = new int[(int)PlayerKey.size, (int)KarKey.size];
+		inputDigital = new bool[(int)PlayerKey.size, (int)KarKey.size];
+		inputLast = new bool[(int)PlayerKey.size, (int)KarKey.size];
+		inputInverted = new bool[(int)PlayerKey.size, (int)KarKey.size];
+		botInputs = new float[11, (int)KarKey.size];
+		for (int player = 0; player < (int)PlayerKey.B1; player++)
 		{
-			24,
-			11
-		})));
-		inputDigital = ((bool[,])(Array.CreateInstance(typeof(bool), new int[2]
-		{
-			24,
-			11
-		})));
-		inputLast = ((bool[,])(Array.CreateInstance(typeof(bool), new int[2]
-		{
-			24,
-			11
-		})));
-		inputInverted = ((bool[,])(Array.CreateInstance(typeof(bool), new int[2]
-		{
-			24,
-			11
-		})));
-		botInputs = ((float[,])(Array.CreateInstance(typeof(float), new int[2]
-		{
-			11,
-			11
-		})));
-		int num = default(int);
-		num = 0;
-		for (; num < 12; num++)
-		{
-			int num2 = default(int);
-			num2 = 0;
-			while (num2 <= 10)
+			int key = 0;
+			while (key < (int)KarKey.size)
 			{
-				inputDigital[num, num2] = true;
-				inputInverted[num, num2] = false;
-				inputLast[num, num2] = true;
-				GetKeyDown((PlayerKey)num, (KarKey)num2);
-				num2++;
+				inputDigital[player, key] = true;
+				inputInverted[player, key] = false;
+				inputLast[player, key] = true;
+				GetKeyDown((PlayerKey)player, (KarKey)key);
+				key++;
 			}
 		}
-		configuredKeys[0, 0] = (configuredKeys[0, 6] = 273);
-		configuredKeys[0, 1] = (configuredKeys[0, 7] = 274);
-		configuredKeys[0, 2] = (configuredKeys[0, 8] = 276);
-		configuredKeys[0, 3] = (configuredKeys[0, 9] = 275);
-		configuredKeys[0, 4] = 32;
-		configuredKeys[0, 5] = 303;
-		configuredKeys[0, 10] = 27;
-		configuredKeys[1, 0] = (configuredKeys[1, 6] = 119);
-		configuredKeys[1, 1] = (configuredKeys[1, 7] = 115);
-		configuredKeys[1, 2] = (configuredKeys[1, 8] = 97);
-		configuredKeys[1, 3] = (configuredKeys[1, 9] = 100);
-		configuredKeys[1, 4] = 113;
-		configuredKeys[1, 5] = 101;
-		configuredKeys[1, 10] = 27;
-		configuredKeys[2, 0] = (configuredKeys[2, 6] = 105);
-		configuredKeys[2, 1] = (configuredKeys[2, 7] = 107);
-		configuredKeys[2, 2] = (configuredKeys[2, 8] = 106);
-		configuredKeys[2, 3] = (configuredKeys[2, 9] = 108);
-		configuredKeys[2, 4] = 117;
-		configuredKeys[2, 5] = 111;
-		configuredKeys[2, 10] = 27;
-		configuredKeys[3, 0] = (configuredKeys[3, 6] = 278);
-		configuredKeys[3, 1] = (configuredKeys[3, 7] = 279);
-		configuredKeys[3, 2] = (configuredKeys[3, 8] = 127);
-		configuredKeys[3, 3] = (configuredKeys[3, 9] = 281);
-		configuredKeys[3, 4] = 277;
-		configuredKeys[3, 5] = 280;
-		configuredKeys[3, 10] = 27;
-		num = 4;
-		for (; num < 12; num++)
+		configuredKeys[0, 0] = (configuredKeys[0, 6] = (int)KeyCode.UpArrow);
+		configuredKeys[0, 1] = (configuredKeys[0, 7] = (int)KeyCode.DownArrow);
+		configuredKeys[0, 2] = (configuredKeys[0, 8] = (int)KeyCode.LeftArrow);
+		configuredKeys[0, 3] = (configuredKeys[0, 9] = (int)KeyCode.RightArrow);
+		configuredKeys[0, 4] = (int)KeyCode.Space;
+		configuredKeys[0, 5] = (int)KeyCode.RightShift;
+		configuredKeys[0, 10] = (int)KeyCode.Escape;
+		configuredKeys[1, 0] = (configuredKeys[1, 6] = (int)KeyCode.W);
+		configuredKeys[1, 1] = (configuredKeys[1, 7] = (int)KeyCode.S);
+		configuredKeys[1, 2] = (configuredKeys[1, 8] = (int)KeyCode.A);
+		configuredKeys[1, 3] = (configuredKeys[1, 9] = (int)KeyCode.D);
+		configuredKeys[1, 4] = (int)KeyCode.Q;
+		configuredKeys[1, 5] = (int)KeyCode.E;
+		configuredKeys[1, 10] = (int)KeyCode.Escape;
+		configuredKeys[2, 0] = (configuredKeys[2, 6] = (int)KeyCode.I);
+		configuredKeys[2, 1] = (configuredKeys[2, 7] = (int)KeyCode.K);
+		configuredKeys[2, 2] = (configuredKeys[2, 8] = (int)KeyCode.J);
+		configuredKeys[2, 3] = (configuredKeys[2, 9] = (int)KeyCode.L);
+		configuredKeys[2, 4] = (int)KeyCode.U;
+		configuredKeys[2, 5] = (int)KeyCode.O;
+		configuredKeys[2, 10] = (int)KeyCode.Escape;
+		configuredKeys[3, 0] = (configuredKeys[3, 6] = (int)KeyCode.Home);
+		configuredKeys[3, 1] = (configuredKeys[3, 7] = (int)KeyCode.End);
+		configuredKeys[3, 2] = (configuredKeys[3, 8] = (int)KeyCode.Delete);
+		configuredKeys[3, 3] = (configuredKeys[3, 9] = (int)KeyCode.PageDown);
+		configuredKeys[3, 4] = (int)KeyCode.Insert;
+		configuredKeys[3, 5] = (int)KeyCode.PageUp;
+		configuredKeys[3, 10] = (int)KeyCode.Escape;
+		for (int player = (int)PlayerKey.G1; player < (int)PlayerKey.B1; player++)
 		{
-			inputDigital[num, 2] = (inputDigital[num, 3] = (inputDigital[num, 6] = (inputDigital[num, 7] = (inputDigital[num, 8] = (inputDigital[num, 9] = false)))));
-			configuredKeys[num, 2] = (configuredKeys[num, 3] = (configuredKeys[num, 8] = (configuredKeys[num, 9] = 1)));
-			configuredKeys[num, 6] = (configuredKeys[num, 7] = 2);
-			inputInverted[num, 2] = (inputInverted[num, 8] = (inputInverted[num, 7] = true));
-			configuredKeys[num, 0] = 0;
-			configuredKeys[num, 1] = 2;
-			configuredKeys[num, 4] = 1;
-			configuredKeys[num, 5] = 3;
-			configuredKeys[num, 10] = 19;
+			inputDigital[player, 2] = (inputDigital[player, 3] = (inputDigital[player, 6] = (inputDigital[player, 7] = (inputDigital[player, 8] = (inputDigital[player, 9] = false)))));
+			configuredKeys[player, 2] = (configuredKeys[player, 3] = (configuredKeys[player, 8] = (configuredKeys[player, 9] = 1)));
+			configuredKeys[player, 6] = (configuredKeys[player, 7] = 2);
+			inputInverted[player, 2] = (inputInverted[player, 8] = (inputInverted[player, 7] = true));
+			configuredKeys[player, 0] = 0;
+			configuredKeys[player, 1] = 2;
+			configuredKeys[player, 4] = 1;
+			configuredKeys[player, 5] = 3;
+			configuredKeys[player, 10] = 19;
 		}
 		LoadKeys();
 	}
 
 	public static void LoadKeys()
 	{
-		int num = default(int);
-		num = 0;
-		while (num < 12)
+		int player = 0;
+		while (player < (int)PlayerKey.B1)
 		{
-			int num2 = default(int);
-			num2 = 0;
-			while (num2 <= 10)
+			int key = 0;
+			while (key < (int)KarKey.size)
 			{
-				if (PlayerPrefs.HasKey(new StringBuilder(string.Empty).Append(num)
+				if (PlayerPrefs.HasKey(new StringBuilder(string.Empty).Append(player)
 					.Append("_")
-					.Append(num2)
+					.Append(key)
 					.Append("_input")
 					.ToString()))
 				{
-					configuredKeys[num, num2] = PlayerPrefs.GetInt(new StringBuilder(string.Empty).Append(num)
+					configuredKeys[player, key] = PlayerPrefs.GetInt(new StringBuilder(string.Empty).Append(player)
 						.Append("_")
-						.Append(num2)
+						.Append(key)
 						.Append("_input")
 						.ToString());
-					inputDigital[num, num2] = PlayerPrefs.GetInt(new StringBuilder(string.Empty).Append(num)
+					inputDigital[player, key] = PlayerPrefs.GetInt(new StringBuilder(string.Empty).Append(player)
 						.Append("_")
-						.Append(num2)
+						.Append(key)
 						.Append("_digital")
 						.ToString()) > 0;
 				}
-				num2++;
+				key++;
 			}
-			num++;
+			player++;
 		}
 	}
 
@@ -154,18 +128,18 @@ public class KarInput : MonoBehaviour
 		inputDigital[(int)player, (int)key] = isDigital;
 		inputLast[(int)player, (int)key] = true;
 		GetKeyDown(player, key);
-		PlayerPrefs.SetInt(new StringBuilder(string.Empty).Append(UnityScript.Lang.UnityBuiltins.parseInt((int)player)).Append("_").Append(UnityScript.Lang.UnityBuiltins.parseInt((int)key))
+		PlayerPrefs.SetInt(new StringBuilder(string.Empty).Append((int)player).Append("_").Append((int)key)
 			.Append("_input")
 			.ToString(), input);
 		if (isDigital)
 		{
-			PlayerPrefs.SetInt(new StringBuilder(string.Empty).Append(UnityScript.Lang.UnityBuiltins.parseInt((int)player)).Append("_").Append(UnityScript.Lang.UnityBuiltins.parseInt((int)key))
+			PlayerPrefs.SetInt(new StringBuilder(string.Empty).Append((int)player).Append("_").Append((int)key)
 				.Append("_digital")
 				.ToString(), 1);
 		}
 		else
 		{
-			PlayerPrefs.SetInt(new StringBuilder(string.Empty).Append(UnityScript.Lang.UnityBuiltins.parseInt((int)player)).Append("_").Append(UnityScript.Lang.UnityBuiltins.parseInt((int)key))
+			PlayerPrefs.SetInt(new StringBuilder(string.Empty).Append((int)player).Append("_").Append((int)key)
 				.Append("_digital")
 				.ToString(), 0);
 		}
@@ -173,54 +147,54 @@ public class KarInput : MonoBehaviour
 
 	public static float GetKey(PlayerKey player, KarKey key)
 	{
-		float num;
+		float value;
 		if (blocked && key != KarKey.Pause && key != KarKey.Boost)
 		{
-			num = 0f;
+			value = 0f;
 		}
-		else if ((int)player < 4)
+		else if (player < PlayerKey.G1)
 		{
-			num = ((!Input.GetKey((KeyCode)configuredKeys[(int)player, (int)key])) ? 0f : 1f);
+			value = ((!Input.GetKey((KeyCode)configuredKeys[(int)player, (int)key])) ? 0f : 1f);
 		}
-		else if ((int)player < 12)
+		else if (player < PlayerKey.B1)
 		{
 			if (inputDigital[(int)player, (int)key])
 			{
-				num = ((!Input.GetButton(new StringBuilder().Append(configuredKeys[(int)player, (int)key]).Append("button").Append((int)player - 4 + 1)
+				value = ((!Input.GetButton(new StringBuilder().Append(configuredKeys[(int)player, (int)key]).Append("button").Append(player - PlayerKey.G1 + 1)
 					.ToString())) ? 0f : 1f);
 			}
 			else if (inputInverted[(int)player, (int)key])
 			{
-				num = 0f - Input.GetAxisRaw(new StringBuilder().Append(configuredKeys[(int)player, (int)key]).Append("axis").Append((int)player - 4 + 1)
+				value = 0f - Input.GetAxisRaw(new StringBuilder().Append(configuredKeys[(int)player, (int)key]).Append("axis").Append(player - PlayerKey.G1 + 1)
 					.ToString());
 			}
 			else
 			{
-				num = Input.GetAxisRaw(new StringBuilder().Append(configuredKeys[(int)player, (int)key]).Append("axis").Append((int)player - 4 + 1)
+				value = Input.GetAxisRaw(new StringBuilder().Append(configuredKeys[(int)player, (int)key]).Append("axis").Append(player - PlayerKey.G1 + 1)
 					.ToString());
 			}
 		}
-		else if ((int)player < 24)
+		else if (player < PlayerKey.size)
 		{
-			num = botInputs[(int)player - 12, (int)key];
+			value = botInputs[player - PlayerKey.B1, (int)key];
 		}
 		else
 		{
-			num = 0f;
+			value = 0f;
 		}
-		return num;
+		return value;
 	}
 
 	public static float GetKeyAdjusted(PlayerKey player, KarKey key)
 	{
-		float num = GetKey(player, key);
-		return (!(num > deadZone)) ? 0f : ((num < maxZone) ? Mathf.Pow((num - deadZone) / (maxZone - deadZone), 2f) : 1f);
+		float value = GetKey(player, key);
+		return (!(value > deadZone)) ? 0f : ((value < maxZone) ? Mathf.Pow((value - deadZone) / (maxZone - deadZone), 2f) : 1f);
 	}
 
 	public static bool GetKeyHard(PlayerKey player, KarKey key)
 	{
-		float num = GetKey(player, key);
-		return num > deadZone;
+		float value = GetKey(player, key);
+		return value > deadZone;
 	}
 
 	public static bool GetKeyDown(PlayerKey player, KarKey key)
