@@ -11,9 +11,9 @@ public partial class CamScript : MonoBehaviour
 		float distanceFactor = 0;
 		Vector3 localTarget = default(Vector3);
 		localTarget = kars[BotStates[adjustedId].myId].transform.InverseTransformPoint(BotStates[adjustedId].targetVec);
-		speedFactor = Mathf.Max(Mathf.Abs(((Component)kars[BotStates[adjustedId].myId]).rigidbody.velocity.magnitude) / kars[BotStates[adjustedId].myId].maxWheelSpeed, 0.5f);
+		speedFactor = Mathf.Max(Mathf.Abs(kars[BotStates[adjustedId].myId].rigidbody.velocity.magnitude) / kars[BotStates[adjustedId].myId].maxWheelSpeed, 0.5f);
 		distanceFactor = Mathf.Clamp((localTarget.magnitude - 5f) * 0.05f, 0, 1f);
-		localTarget = localTarget.normalized * Mathf.Min(localTarget.magnitude, 100f / ((Component)kars[BotStates[adjustedId].myId]).transform.localScale.x * speedFactor);
+		localTarget = localTarget.normalized * Mathf.Min(localTarget.magnitude, 100f / kars[BotStates[adjustedId].myId].transform.localScale.x * speedFactor);
 		BotStates[adjustedId].targetVec = kars[BotStates[adjustedId].myId].transform.TransformPoint(localTarget);
 		safetyColour = getSafetyColour(BotStates[adjustedId].targetVec);
 		avoidance = ColourToVec(safetyColour);
@@ -24,27 +24,23 @@ public partial class CamScript : MonoBehaviour
 	public virtual void BotStraightChase(int adjustedId)
 	{
 		float distance;
-		distance = default(float);
 		if (gameMode == 4 && !mutators[3] && !(ballActive <= 0.9f))
 		{
-			BotStates[adjustedId].targetVec = ((Component)ballInstance).transform.position;
+			BotStates[adjustedId].targetVec = ballInstance.transform.position;
 			if (kars[BotStates[adjustedId].myId].teamChill)
 			{
-				ref BotState state = ref BotStates[adjustedId];
-				state.targetVec += (BotStates[adjustedId].targetVec - chillGoalPos).normalized * 10f;
+				BotStates[adjustedId].targetVec += (BotStates[adjustedId].targetVec - chillGoalPos).normalized * 10f;
 			}
 			else
 			{
-				ref BotState state = ref BotStates[adjustedId];
-				state.targetVec += (BotStates[adjustedId].targetVec - heatGoalPos).normalized * 10f;
+				BotStates[adjustedId].targetVec += (BotStates[adjustedId].targetVec - heatGoalPos).normalized * 10f;
 			}
-			distance = (((Component)kars[BotStates[adjustedId].myId]).transform.position - BotStates[adjustedId].targetVec).magnitude;
+			distance = (kars[BotStates[adjustedId].myId].transform.position - BotStates[adjustedId].targetVec).magnitude;
 		}
 		else
 		{
-			ref BotState state = ref BotStates[adjustedId];
-			state.targetVec = ((Component)kars[BotStates[adjustedId].targetId]).transform.position + ((Component)kars[BotStates[adjustedId].targetId]).rigidbody.velocity * (Mathf.Max(0, (((Component)kars[BotStates[adjustedId].targetId]).transform.position - ((Component)kars[BotStates[adjustedId].myId]).transform.position).magnitude - 7f) * 0.0045f);
-			distance = (((Component)kars[BotStates[adjustedId].myId]).transform.position - BotStates[adjustedId].targetVec).magnitude;
+			BotStates[adjustedId].targetVec = kars[BotStates[adjustedId].targetId].transform.position + kars[BotStates[adjustedId].targetId].rigidbody.velocity * (Mathf.Max(0, (kars[BotStates[adjustedId].targetId].transform.position - kars[BotStates[adjustedId].myId].transform.position).magnitude - 7f) * 0.0045f);
+			distance = (kars[BotStates[adjustedId].myId].transform.position - BotStates[adjustedId].targetVec).magnitude;
 			FlowAdjustTarget(adjustedId);
 		}
 		BotStates[adjustedId].targetVec.y = distance;
@@ -77,12 +73,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, 4] = 1f;
 		yield return StartCoroutine_Auto(WaitForFixedUpdates(72));
 		KarInput.botInputs[adjustedId, 0] = 0;
-		float[,] inputs = KarInput.botInputs;
-		int row = adjustedId;
-		int column = 2;
-		float cleared;
-		KarInput.botInputs[adjustedId, 3] = cleared = 0;
-		inputs[row, column] = cleared;
+		KarInput.botInputs[adjustedId, 2] = KarInput.botInputs[adjustedId, 3] = 0;
 		while (kars[BotStates[adjustedId].myId].friction < 0.8f)
 			yield return new WaitForFixedUpdate();
 		KarInput.botInputs[adjustedId, 0] = 0;
@@ -99,7 +90,7 @@ public partial class CamScript : MonoBehaviour
 		KarInput.botInputs[adjustedId, 5] = 0;
 		KarInput.botInputs[adjustedId, 4] = 0;
 		yield return StartCoroutine_Auto(WaitForFixedUpdates(60));
-		if (Vector3.Dot(((Component)kars[BotStates[adjustedId].myId]).rigidbody.velocity, ((Component)kars[BotStates[adjustedId].myId]).transform.forward) < kars[BotStates[adjustedId].myId].wheelSpeed * 0.8f || !(kars[BotStates[adjustedId].myId].wheelSpeed >= kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.95f))
+		if (Vector3.Dot(kars[BotStates[adjustedId].myId].rigidbody.velocity, kars[BotStates[adjustedId].myId].transform.forward) < kars[BotStates[adjustedId].myId].wheelSpeed * 0.8f || !(kars[BotStates[adjustedId].myId].wheelSpeed >= kars[BotStates[adjustedId].myId].maxWheelSpeed * 0.95f))
 		{
 			if (!(kars[BotStates[adjustedId].myId].friction >= 0.7f))
 				KarInput.botInputs[adjustedId, 0] = 0;
