@@ -142,10 +142,10 @@ public class BallScript : MonoBehaviour
 		{
 			dropChillArrow.transform.position = new Vector3( transform.position.x, transform.position.y - 5, transform.position.z );
 			dir = CamScript.chillGoalPos - dropChillArrow.transform.position;
-			dropHeatArrow.transform.eulerAngles = new Vector3( 0,Mathf.Atan2( dir.z, - dir.x ) * 180 / 3.1415927f,0 );
+			dropHeatArrow.transform.eulerAngles = new Vector3( 0,Mathf.Atan2( dir.z, - dir.x ) * 180 / Mathf.PI,0 );
 			dropHeatArrow.transform.position = new Vector3( transform.position.x, transform.position.y - 5, transform.position.z );
 			dir = CamScript.heatGoalPos - dropHeatArrow.transform.position;
-			dropChillArrow.transform.eulerAngles = new Vector3( 0,Mathf.Atan2( dir.z, - dir.x ) * 180 / 3.1415927f,0 );
+			dropChillArrow.transform.eulerAngles = new Vector3( 0,Mathf.Atan2( dir.z, - dir.x ) * 180 / Mathf.PI,0 );
 		}
 	}
 	

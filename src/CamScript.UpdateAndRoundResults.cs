@@ -49,7 +49,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour {
 					anyGamepad[i] = false;
 					for (j = 0; j < 20; ++j)
 					{
-						if ((anyButtonUsed[j] && Input.GetButtonDown((Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, j), "button"), (i + 1))))))
+						if ((anyButtonUsed[j] && Input.GetButtonDown(string.Empty + j + "button" + (i + 1))))
 						{
 							anyGamepad[i] = true;
 							everyGamepadButton[i,j] = true;
