@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang;
 using UnityEngine;
-using UnityScript.Lang;
 [Serializable]
 public class BackgroundImageScaler : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using Boo.Lang;
 using UnityEngine;
-using UnityScript.Lang;
 [Serializable]
 public class BallScript : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 public partial class CamScript : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Boo.Lang;
-using UnityScript.Lang;
 
 public partial class CamScript : MonoBehaviour
 {

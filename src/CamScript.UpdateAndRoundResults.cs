@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo;
-using Boo.Lang;
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using Object = UnityEngine.Object;
 public partial class CamScript : UnityEngine.MonoBehaviour {
 	public virtual void Update()

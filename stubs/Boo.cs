@@ -1,9 +1,7 @@
-// Plain stand-in for Boo.Lang and UnityScript.Lang (Boo.Lang is not served by the registry; UnityScript.Lang is the engine maker's): generator bases, string addition, parseInt.
+// Plain stand-in for Boo.Lang (not served by the registry): the generator bases.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-
-namespace Boo { }
 
 namespace Boo.Lang
 {
@@ -24,22 +22,5 @@ namespace Boo.Lang
         public void Dispose() { }
         protected bool Yield(int state, T value) { _state = state; _current = value; return true; }
         protected bool YieldDefault(int state) => Yield(state, default);
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static string op_Addition(string a, string b) => a + b;
-        public static string op_Addition(string a, object b) => a + b;
-    }
-}
-
-namespace UnityScript.Lang
-{
-    public static class UnityBuiltins
-    {
-        public static int parseInt(int i) => i;
     }
 }
