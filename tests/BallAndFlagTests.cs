@@ -1,4 +1,4 @@
-// Jobs 10 and 11: KarBall (ball goals, flag goals, the heavy ball) and Hold the flag, played through the example's scene.
+// KarBall (ball goals, flag goals, the heavy ball) and Hold the flag, played through the example's scene.
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 13 and 16: the bots (BotAI and its manoeuvres, started by CamScript's start) and the level hazards
+// The bots (BotAI and its manoeuvres, started by CamScript's start) and the level hazards
 // (overgrowth on level 7, the sand storm on level 0, the spinning level 6), run through the example's scene.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 6-7: driving a kar on its keys, bumping and exploding, through the example's scene and frame loop.
+// Driving a kar on its keys, bumping and exploding, through the example's scene and frame loop.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Jobs 15 and 17: the effect scripts where the game spawns them (or where the host's scene would hold them), and the older kar controller.
+// The effect scripts where the game spawns them (or where the host's scene would hold them), and the older kar controller.
 using System.Linq;
 using UnityEngine;
 using Xunit;

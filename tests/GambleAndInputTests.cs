@@ -1,4 +1,4 @@
-// Jobs 12 and 14: the Gamble screen driven with the mouse, and the key bindings and input of KarInput.
+// The Gamble screen driven with the mouse, and the key bindings and input of KarInput.
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 8-9: round end and respawn (CamScript.FixedUpdate, spawnPos) and match results (postGameToResults).
+// Round end and respawn (CamScript.FixedUpdate, spawnPos) and match results (postGameToResults).
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 1-5: the top bar, the cursor buttons, settings, pause and round setup, started as the game starts them.
+// The top bar, the cursor buttons, settings, pause and round setup, started as the game starts them.
 using UnityEngine;
 using Xunit;
 
