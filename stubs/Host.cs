@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Host
     {
         internal static readonly List<GameObject> all = new();
-        static readonly List<Coroutine> cos = new();
+        static readonly List<Coroutine> coroutines = new();
         static readonly List<Object> doomed = new();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new();
         static readonly Dictionary<Type, FieldInfo[]> fields = new();
@@ -32,7 +32,7 @@ namespace UnityEngine
         {
             foreach (var g in all)
                 if (!g.IsPrefab) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
-            all.Clear(); cos.Clear(); doomed.Clear(); fixedSeq = 0;
+            all.Clear(); coroutines.Clear(); doomed.Clear(); fixedSeq = 0;
             Time.Reset(); Input.Reset(); Physics.groundHeight = float.NegativeInfinity;
         }
 
@@ -122,14 +122,14 @@ namespace UnityEngine
 
         internal static Coroutine Run(MonoBehaviour m, IEnumerator e)
         {
-            var c = new Coroutine { owner = m, it = e };
+            var c = new Coroutine { owner = m, routine = e };
             if (!m.go.Live || m.destroyed)
             {
                 Console.Error.WriteLine("Coroutine couldn't be started because " + m.name + " is inactive");
                 c.done = true;
                 return c;
             }
-            cos.Add(c);
+            coroutines.Add(c);
             Step(c);
             return c;
         }
@@ -138,7 +138,7 @@ namespace UnityEngine
         {
             if (c.done) return;
             bool more = false;
-            try { more = c.it.MoveNext(); }
+            try { more = c.routine.MoveNext(); }
             catch (Exception e) { c.done = true; Fail(e, c.owner, "coroutine"); }
             if (c.done) return;
             if (!more)
@@ -148,21 +148,21 @@ namespace UnityEngine
                 c.waiters.Clear();
                 return;
             }
-            var y = c.wait = c.it.Current;
+            var y = c.wait = c.routine.Current;
             c.frame = Time.frameCount; c.seq = fixedSeq;
-            if (y is WaitForSeconds s) c.until = Time.t + s.s;
+            if (y is WaitForSeconds s) c.until = Time.t + s.seconds;
             else if (y is Coroutine k) { if (k.done) Step(c); else k.waiters.Add(c); }
         }
 
         static void Resume(Func<Coroutine, bool> ready)
         {
-            foreach (var c in cos.ToArray()) if (!c.done && c.wait is not Coroutine && ready(c)) Step(c);
-            cos.RemoveAll(c => c.done);
+            foreach (var c in coroutines.ToArray()) if (!c.done && c.wait is not Coroutine && ready(c)) Step(c);
+            coroutines.RemoveAll(c => c.done);
         }
 
         internal static void StopDead()
         {
-            foreach (var c in cos) if (c.owner.destroyed || c.owner.dying || !c.owner.go.Live) c.done = true;
+            foreach (var c in coroutines) if (c.owner.destroyed || c.owner.dying || !c.owner.go.Live) c.done = true;
         }
 
         internal static void Destroy(Object o)

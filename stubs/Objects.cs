@@ -255,13 +255,13 @@ namespace UnityEngine
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
-        internal float s;
-        public WaitForSeconds(float seconds) { s = seconds; }
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator it;
+        internal IEnumerator routine;
         internal bool done;
         internal object wait;
         internal int frame;
