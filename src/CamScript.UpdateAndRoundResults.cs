@@ -494,4 +494,3 @@ public partial class CamScript : UnityEngine.MonoBehaviour {
 		}
 	}
 }
-;
