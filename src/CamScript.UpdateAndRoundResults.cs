@@ -188,6 +188,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour {
 						winnerId = targetIndices[k];
 						roundOver = true;
 						StartCoroutine_Auto(postGameToResults());
+						break;
 					}
 					if (((targetIndices[k] < 12) && (kars[targetIndices[k]].score > gambleLossValue)))
 					{

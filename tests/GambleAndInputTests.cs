@@ -72,6 +72,17 @@ public class GambleAndInputTests
 	}
 
 	[Fact]
+	public void TwoKarsAtTheWinValueInOneFrameGiveOneWinnerOneRound()
+	{
+		var scene = Gamble(PlayerKey.K1, PlayerKey.K2);
+		CamScript.kars[0].score = CamScript.kars[1].score = scene.cam.gambleWinValue;
+		scene.Frame();
+		Assert.Equal(0, CamScript.winnerId);
+		Assert.Equal(1, CamScript.kars[0].roundsWon);
+		Assert.Equal(0, CamScript.kars[1].roundsWon);
+	}
+
+	[Fact]
 	public void ADeadBidderLosesTheBidAndTheLastHumanAboveTheLossValueWins()
 	{
 		var scene = Gamble(PlayerKey.K1, PlayerKey.K2);
