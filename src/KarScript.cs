@@ -478,6 +478,8 @@ public class KarScript : MonoBehaviour {
 		
 		if (karUp.y >= 0.5f) {
 			rigidbody.collider.material = pMatUp;
+		} else {
+			rigidbody.collider.material = pMatDown;
 		}
 		
 		touchingGround = false;

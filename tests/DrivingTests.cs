@@ -71,6 +71,12 @@ public class DrivingTests
 		Assert.True(Along(kar, kar.transform.forward) > speed + 100);
 		Assert.Equal(40.25f, kar.boostPower, 2);
 		Assert.Equal(1, Time.timeScale);
+
+		kar.transform.rotation = Quaternion.Euler(0, 0, 180);
+		scene.Frame();
+		Assert.Same(kar.pMatDown, kar.collider.material);
+		scene.Frame();
+		Assert.Same(kar.pMatUp, kar.collider.material);
 	}
 
 	[Fact]
