@@ -514,7 +514,7 @@ public class KarScript : MonoBehaviour {
 		dropReflectionInstance.transform.eulerAngles = new Vector3 (50, 0, 0);
 		dropBoostInstance.transform.position = new Vector3(transform.position.x, transform.position.y - 4f, transform.position.z);
 		dropBoostInstance.transform.eulerAngles = new Vector3 (0, 0, 0);
-		boostFlash.transform.LookAt (Camera.main.transform.position);
+		boostFlashInst.transform.LookAt (Camera.main.transform.position);
 		selectorInst.transform.LookAt (Camera.main.transform.position);
 
 		dustEmitter.transform.position = transform.position;

@@ -50,6 +50,7 @@ public class EffectTests
 		scene.Frame();
 		var flash = kar.boostFlashInst;
 		Assert.True(flash.renderer.enabled && flash.intensity > 4 && Faces(flash));
+		Assert.Equal(Quaternion.identity, kar.boostFlash.transform.rotation);
 		scene.Frames(40);
 		Assert.False(flash.renderer.enabled);
 		Assert.Equal(0, flash.intensity);
