@@ -544,6 +544,7 @@ public partial class CamScript : UnityEngine.MonoBehaviour
                     self.FlowAdjustTarget(adjustedId);
                     self.tempVec = (CamScript.kars[self.BotStates[adjustedId].myId].transform.InverseTransformPoint(self.BotStates[adjustedId].targetVec));
                     self.temp = UnityEngine.Mathf.Clamp(self.tempVec.x, -1f, 1f);
+                    float temp = self.temp;
                     if (!(self.tempVec.z > 0))
                     {
                         self.BotStates[adjustedId].targetVec = (self.captureFlagInstance.transform.position);
@@ -556,15 +557,15 @@ public partial class CamScript : UnityEngine.MonoBehaviour
                             yield return self.StartCoroutine_Auto(self.BotReverseToTarget(adjustedId, self.temp));
                         }
                     }
-                    if ((self.temp <= 0))
+                    if ((temp <= 0))
                     {
-                        KarInput.botInputs[adjustedId, 2] = -self.temp;
+                        KarInput.botInputs[adjustedId, 2] = -temp;
                         KarInput.botInputs[adjustedId, 3] = 0;
                     }
                     else
                     {
                         KarInput.botInputs[adjustedId, 2] = 0;
-                        KarInput.botInputs[adjustedId, 3] = self.temp;
+                        KarInput.botInputs[adjustedId, 3] = temp;
                     }
                     KarInput.botInputs[adjustedId, 0] = 1f;
                     yield return new UnityEngine.WaitForFixedUpdate();

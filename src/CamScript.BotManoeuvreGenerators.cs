@@ -19,17 +19,18 @@ public partial class CamScript : MonoBehaviour {
         internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator {
             internal int botId;
             internal CamScript owner;
+            internal float temp;
             public Enumerator(int adjustedId, CamScript self_) {
                 this.botId = adjustedId;
                 this.owner = self_;
             }
             private void SteerTowardTemp() {
-                if (0 >= this.owner.temp) {
-                    KarInput.botInputs[this.botId, 2] = -this.owner.temp;
+                if (0 >= this.temp) {
+                    KarInput.botInputs[this.botId, 2] = -this.temp;
                     KarInput.botInputs[this.botId, 3] = 0;
                 } else {
                     KarInput.botInputs[this.botId, 2] = 0;
-                    KarInput.botInputs[this.botId, 3] = this.owner.temp;
+                    KarInput.botInputs[this.botId, 3] = this.temp;
                 }
                 KarInput.botInputs[this.botId, 0] = 1f;
             }
@@ -70,6 +71,7 @@ public partial class CamScript : MonoBehaviour {
                         this.owner.BotStates[this.botId].targetVec = CamScript.heatGoalPos;
                     this.owner.tempVec = CamScript.kars[this.owner.BotStates[this.botId].myId].transform.InverseTransformPoint(this.owner.BotStates[this.botId].targetVec);
                     this.owner.temp = Mathf.Clamp(this.owner.tempVec.x, -1f, 1f);
+                    this.temp = this.owner.temp;
                     if (this.owner.tempVec.z <= 0) {
                         this.owner.BotStates[this.botId].targetVec = this.owner.captureFlagInstance.transform.position;
                         if (UnityEngine.Random.Range(0, 2) == 1) {
@@ -118,6 +120,7 @@ public partial class CamScript : MonoBehaviour {
         internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<Coroutine>, System.Collections.IEnumerator {
             internal int botId;
             internal CamScript owner;
+            internal Vector3 tempVec;
             public Enumerator(int adjustedId, CamScript self_) {
                 this.botId = adjustedId;
                 this.owner = self_;
@@ -132,7 +135,7 @@ public partial class CamScript : MonoBehaviour {
                         KarInput.botInputs[this.botId, 4] = 0;
                         break;
                     case 3:
-                        if (owner.tempVec.y < -0.7f) {
+                        if (this.tempVec.y < -0.7f) {
                             return Yield(4, owner.StartCoroutine_Auto(owner.BotTapBoost(this.botId)));
                         }
                         break;
@@ -151,6 +154,7 @@ public partial class CamScript : MonoBehaviour {
                 }
                 owner.tempVec.x = Mathf.Sign(Vector3.Dot(CamScript.kars[owner.BotStates[this.botId].myId].transform.right, CamScript.kars[owner.BotStates[this.botId].myId].rigidbody.velocity));
                 owner.tempVec.y = Vector3.Dot(CamScript.kars[owner.BotStates[this.botId].myId].transform.forward, CamScript.kars[owner.BotStates[this.botId].myId].rigidbody.velocity) / Mathf.Max(CamScript.kars[owner.BotStates[this.botId].myId].rigidbody.velocity.magnitude, 1f);
+                this.tempVec = owner.tempVec;
                 if (owner.tempVec.x * Mathf.Sign(owner.tempVec.y) < 0) {
                     KarInput.botInputs[this.botId, 3] = 1f;
                     KarInput.botInputs[this.botId, 2] = 0;

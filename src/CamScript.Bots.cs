@@ -246,6 +246,7 @@ public partial class CamScript : MonoBehaviour
 
 	public virtual IEnumerator BotChaseLoneFlag(int adjustedId)
 	{
+		float temp = 0;
 		while (captureFlagInstance.followTarget < 0 && roundNum == BotStates[adjustedId].roundNum) {
 	        KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
 			KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
@@ -353,6 +354,7 @@ public partial class CamScript : MonoBehaviour
 
 	public virtual IEnumerator BotRunWithFlag(int adjustedId)
 	{
+		float temp = 0;
 		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 1;
 		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;
 		KarInput.botInputs[adjustedId,(int)KarKey.Boost] = 0;
@@ -411,6 +413,7 @@ public partial class CamScript : MonoBehaviour
 
 	public virtual IEnumerator BotRecovery(int adjustedId)
 	{
+		Vector3 tempVec = Vector3.zero;
 		yield return StartCoroutine(WaitForFixedUpdates(30));
 		KarInput.botInputs[adjustedId,(int)KarKey.Up] = 0;
 		KarInput.botInputs[adjustedId,(int)KarKey.Down] = 0;

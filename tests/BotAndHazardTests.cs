@@ -92,6 +92,19 @@ public class BotAndHazardTests
 	}
 
 	[Fact]
+	public void ABotSlidingBackwardsTapsBoostWhileItRecoversThoughAnotherBotSteersMeanwhile()
+	{
+		var scene = Game.Start(0, K1, B1, B2);
+		var bot = Kar(B1);
+		bot.transform.position = new Vector3(0, KarScene.KarHeight, 0);
+		bot.transform.rotation = Quaternion.identity;
+		bot.rigidbody.velocity = new Vector3(0, 0, -200);
+		bot.wheelSpeed = 0;
+		Game.Until(scene, 60, () => KarInput.botInputs[0, (int)KarKey.Boost] > 0);
+		Assert.True(bot.friction < 0.4f);
+	}
+
+	[Fact]
 	public void PickTargetSkipsMarkedKarsKarsAtTheRimAndTeammates()
 	{
 		var scene = Game.Choose(1, K1, K2, K3, K4, B1);
